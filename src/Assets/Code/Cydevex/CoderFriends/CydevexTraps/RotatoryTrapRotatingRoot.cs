@@ -1,0 +1,8 @@
+using UnityEngine;
+
+using peldador.Utils.Pause;
+
+namespace peldador.Cydevex.Traps {
+	public class RotatoryTrapRotatingRoot : MonoBehaviour {
+	}
+}

@@ -1,0 +1,7 @@
+namespace peldador.Cydevex.Configurations
+{
+    public class CharacterConfiguration
+    {
+        public KnockbackConfiguration KnockbackConfiguration { get; set; }
+    }
+}

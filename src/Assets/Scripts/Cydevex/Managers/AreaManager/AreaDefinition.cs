@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace peldador.Cydevex.AreaManagement {
+	[Serializable]
+	public class AreaDefinition {
+		[SerializeField] private AreaIdentification _identification;
+		[SerializeField] private SimpleSpawnPoint[] _simpleSpawnPoints;
+		[SerializeField] private AnimationSpawnPoint[] _animationSpawnPoints;
+
+		public AreaDefinition(AreaIdentification identification, SimpleSpawnPoint[] simpleSpawnPoints, AnimationSpawnPoint[] animationSpawnPoints) {
+			_identification = identification;
+			_simpleSpawnPoints = simpleSpawnPoints;
+			_animationSpawnPoints = animationSpawnPoints;
+		}
+
+		public AreaIdentification Identification {
+			get {
+				return _identification;
+			}
+		}
+
+		public IEnumerable<SpawnPoint> SpawnPoints {
+			get {
+				if (_simpleSpawnPoints != null) {
+					foreach (SpawnPoint spawnPoint in _simpleSpawnPoints) {
+						yield return spawnPoint;
+					}
+				}
+				if (_animationSpawnPoints != null) {
+					foreach (SpawnPoint spawnPoint in _animationSpawnPoints) {
+						yield return spawnPoint;
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace peldador.Cydevex.Particles
+{
+    public class PropParticleEmitter : MonoBehaviour
+    {
+    }
+}

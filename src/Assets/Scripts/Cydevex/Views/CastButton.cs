@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace peldador.Cydevex.Views
+{
+    public class CastButton : MonoBehaviour
+    {
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace peldador.Utils
+{
+    public class LocalizationFileScriptableObject : ScriptableObject
+    {
+        public LocalizedSessionSerializable[] Sessions;
+    }
+}

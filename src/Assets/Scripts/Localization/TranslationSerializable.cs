@@ -1,0 +1,11 @@
+using System;
+
+namespace peldador.Utils
+{
+    [Serializable]
+    public class TranslationSerializable
+    {
+        public string Name;
+        public string Value;
+    }
+}

@@ -1,0 +1,7 @@
+namespace peldador.Cydevex.LevelManagement {
+    public class ShamanBossfightLevel : BossfightLevel {
+        protected override float GetCameraOrthoSize() {
+            return 550f;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class HUDButtonTutorialIcon : MonoBehaviour
+{
+	void Start ()
+	{
+
+	}
+
+	void Update () 
+	{
+
+	}
+}

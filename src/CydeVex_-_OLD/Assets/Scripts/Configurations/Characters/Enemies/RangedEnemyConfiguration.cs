@@ -1,0 +1,7 @@
+namespace peldador.Cydevex.Configurations
+{
+    public class RangedEnemyConfiguration : EnemyConfiguration
+    {
+        public float ShotVelocity { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace peldador.Cydevex.Configurations
+{
+    public class SeaHorseConfiguration : EnemyConfiguration
+    {
+        public float ShotVelocity { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace peldador.Cydevex.Configurations
+{
+    public class TrapConfiguration
+    {
+        public int Damage { get; set; }
+    }
+}

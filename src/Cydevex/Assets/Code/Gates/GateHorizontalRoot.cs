@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GateHorizontalRoot : MonoBehaviour
+{
+    private void Start()
+    {
+
+    }
+
+    private void Update()
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GateParticlesRoot : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

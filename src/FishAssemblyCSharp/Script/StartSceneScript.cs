@@ -1,0 +1,41 @@
+using UnityEngine;
+using peldador.Cydevex.Controllers;
+using peldador.Cydevex.Achievements;
+using peldador.Cydevex.PlayGames;
+using peldador.Cydevex.Views;
+using peldador.Utils;
+using peldador.Utils.LayerSystem;
+using peldador.Utils.Zones;
+using peldador.Cydevex.GamingSocialNetwork;
+using peldador.Cydevex.GUI;
+using peldador.Utils.Pause;
+using peldador.Cydevex.GUI.Objects;
+using peldador.Cydevex.Inventory;
+
+namespace peldador.Cydevex {
+	public class StartSceneScript : MonoBehaviour {
+		void OnLoadingFinished () {
+			SoundManager.LoadBank(SoundManager.eBankIDs.LevelSelect);
+
+			if (!SaveManager.GetHasAlreadySeenIntroCinematic()) {
+				
+				LoadingManager.LoadAnotherScene("Cinematics", () => {
+					SoundManager.LoadBank(SoundManager.eBankIDs.SharedGameplay);
+				},
+				CutsceneType.Intro
+				);
+			}
+			else {
+				SoundManager.LoadBank(SoundManager.eBankIDs.SharedGameplay);
+
+
+						LoadingManager.LoadAnotherScene("MainMenu", () => {
+							SoundManager.LoadBank(SoundManager.eBankIDs.Chapter1);
+							SoundManager.LoadBank(SoundManager.eBankIDs.Chapter2);
+							SoundManager.LoadBank(SoundManager.eBankIDs.Chapter3);
+						});
+				
+			}
+		}
+	}
+}

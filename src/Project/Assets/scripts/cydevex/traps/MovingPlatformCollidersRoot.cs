@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class MovingPlatformCollidersRoot : MonoBehaviour {
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CalmWaveAAnimBehaviour : AbstractWaveAnimBehaviour {
+
+	protected override string GetWaveAnimationName () {
+		return "CalmWaveA";
+	}
+}

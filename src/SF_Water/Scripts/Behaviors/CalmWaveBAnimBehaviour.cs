@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CalmWaveBAnimBehaviour : AbstractWaveAnimBehaviour {
+
+	protected override string GetWaveAnimationName () {
+		return "CalmWaveB";
+	}
+}

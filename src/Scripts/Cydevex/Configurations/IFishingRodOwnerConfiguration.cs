@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace peldador.Cydevex.Configurations
+{
+	public interface IFishingRodOwnerConfiguration
+	{
+		FishingRodConfiguration FishingRodConfiguration { get; }
+		HookConfiguration HookConfiguration { get;set;}
+	}
+}

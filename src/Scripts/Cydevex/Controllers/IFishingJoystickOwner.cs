@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace peldador.Cydevex.Controllers
+{
+	public interface IFishingJoystickOwner
+	{
+		Vector2 FishingJoystickOffset { get; }
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace peldador.Cydevex.Controllers
+{
+	public interface IWalkJoystickOwner
+	{
+		Vector2 WalkJoystickOffset { get; }
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using peldador.Cydevex.VFX;
+
+namespace peldador.Cydevex.Inventory
+{
+	public interface IInventoryDatasource
+	{
+		MainCharacterSkins SelectedMainCharacterSkin{get;set;}
+		HookSkins SelectedHookSkin{get;set;}
+		FishingRodSkins SelectedFishingRodSkin{get;set;}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace peldador.Cydevex.Snapshots
+{
+	public interface ISnapshotModule
+	{
+		void Recover();
+	}
+}

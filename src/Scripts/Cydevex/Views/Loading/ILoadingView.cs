@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace peldador.Cydevex.Views.Loading
+{
+	public interface ILoadingView
+	{
+		void Close();
+		GameObject GameObject{ get;}
+	}
+}

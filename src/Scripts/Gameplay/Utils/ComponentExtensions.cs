@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace peldador.Utils
+{
+    public static class ComponentExtensions
+    {
+        public static T GetComponentInAllLevels<T> (this Component component)
+        {
+            T searchedComponent = component.GetComponentInChildren<T> ();
+            if (searchedComponent == null)
+            {
+                searchedComponent = component.GetComponentInParent<T> ();
+            }
+            return searchedComponent;
+        }
+
+        public static IEnumerable<T> GetComponentsInAllLevels<T> (this Component component)
+        {
+            foreach (var searchedComponent in component.GetComponentsInChildren<T>())
+            {
+                yield return searchedComponent;
+            }
+
+            foreach (var searchedComponent in component.GetComponentsInParent<T>())
+            {
+                yield return searchedComponent;
+            }
+
+        }
+    }
+}

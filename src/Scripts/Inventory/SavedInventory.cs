@@ -1,0 +1,43 @@
+namespace peldador.Cydevex.Inventory
+{
+	public class SavedInventory : IInventoryDatasource
+	{
+		private static SavedInventory _sInstance = null;
+	
+		private SavedInventory()
+		{
+
+		}
+		
+		public static SavedInventory Instance
+		{
+			get
+			{
+				if ( _sInstance == null )
+				{
+					_sInstance = new SavedInventory();
+				}
+				
+				return _sInstance;
+			}
+		}
+		
+		public FishingRodSkins SelectedFishingRodSkin
+		{
+			get { return SaveManager.GetSelectedFishingRodSkin(); }
+			set { SaveManager.SetSelectedFishingRodSkin( value ); }
+		}
+		
+		public HookSkins SelectedHookSkin
+		{
+			get { return SaveManager.GetSelectedHookSkin(); }
+			set { SaveManager.SetSelectedHookSkin( value ); }
+		}
+		
+		public MainCharacterSkins SelectedMainCharacterSkin
+		{
+			get { return SaveManager.GetSelectedMainCharacterSkin(); }
+			set { SaveManager.SetSelectedMainCharacterSkin( value ); }
+		}
+	}
+}

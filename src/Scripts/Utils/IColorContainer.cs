@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace peldador.Utils
+{
+	public interface IColorContainer
+	{
+		Color Color{get;set;}	
+	}
+}

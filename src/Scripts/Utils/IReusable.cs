@@ -1,0 +1,11 @@
+using System;
+
+namespace peldador.Utils
+{
+	public interface IReusable: IDisposable
+	{
+		event EventHandler<EventArgs> Destroyed;		
+		bool Available{ get; }
+		void Destroy();		
+	}
+}

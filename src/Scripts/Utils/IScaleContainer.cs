@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace peldador.Utils
+{
+	public interface IScaleContainer
+	{
+		Vector3 Scale{get;set;}	
+	}
+}

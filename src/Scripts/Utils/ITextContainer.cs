@@ -1,0 +1,7 @@
+namespace peldador.Utils
+{
+	public interface ITextContainer
+	{
+		string Text{get;set;}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace peldador.Utils.Review
+{
+	public interface IReviewMethod
+	{
+		void OpenIntent();
+		bool IsMakingReview{ get; }
+	}
+}

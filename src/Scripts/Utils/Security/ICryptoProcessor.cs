@@ -1,0 +1,8 @@
+namespace peldador.Utils.Security
+{
+	public interface ICryptoProcessor
+	{
+		string Decrypt(string value);
+		string Encrypt (string value);
+	}
+}

@@ -1,0 +1,7 @@
+namespace peldador.Utils.StateMachine
+{
+	public interface IState<TOwner>
+	{
+		void Run(TOwner owner);
+	}
+}

@@ -1,0 +1,9 @@
+namespace peldador.Utils.Text
+{
+	public interface ITextInterpreter
+	{
+		void Begin(string text);
+		int GetTextSize();
+		string GetNextFragmentToWrite();
+	}
+}

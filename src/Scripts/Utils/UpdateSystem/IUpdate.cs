@@ -1,0 +1,7 @@
+namespace peldador.Utils.UpdateSystem
+{
+	public interface IUpdate
+	{
+		void Run();
+	}
+}

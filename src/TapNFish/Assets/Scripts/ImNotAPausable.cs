@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ImNotAPausable : MonoBehaviour 
+{
+	void Start() 
+	{
+
+	}
+
+	void Update()
+	{
+
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class AbstractMoveToPoints : MonoBehaviour {
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,12 @@
+using System.Diagnostics;
+
+namespace peldador.Utils
+{
+    public static class Assert
+    {
+        [Conditional ("UNITY_EDITOR")]
+        public static void AssertTrue (bool condition, string msg)
+        {
+        }
+    }
+}
