@@ -13,7 +13,7 @@ namespace peldador.Utils
 
         #region methods
 
-        public void Initialize (Action<float> updateHandler, Action<float> fixedUpdateHandler, Action destroyHandler)
+        public void Initialize (Action<float> updateHandler, Action<float> fixedUpdateHandler = null, Action destroyHandler = null)
         {
             mUpdateHandler = updateHandler;
             mFixedUpdateHandler = fixedUpdateHandler;
