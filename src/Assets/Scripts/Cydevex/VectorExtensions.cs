@@ -38,11 +38,16 @@ namespace peldador.Cydevex
             return new Vector2(x, y);
         }
 
-        public static Vector3 Build3DDirection(float angleInRadians)
+        public static Vector3 Build3DDirection(this float angleInRadians)
         {
             float x = Mathf.Cos(angleInRadians);
             float z = Mathf.Sin(angleInRadians);
             return new Vector3(x, 0, z);
+        }
+
+        public static float CompensateOrtographicAngle(this float angleInRadians)
+        {
+            return Mathf.Atan2(Mathf.Sin(angleInRadians) / 1.414f, Mathf.Cos(angleInRadians));
         }
 
         public static float AngleBetweenInRadians(this Vector3 origin, Vector3 other)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using peldador.Utils;
 using peldador.Cydevex.AreaManagement;
-using peldador.Cydevex.Camera;
 
 namespace peldador.Cydevex.CameraManagement
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using peldador.Physics;
 using peldador.Utils.Pause;
 using System;
 

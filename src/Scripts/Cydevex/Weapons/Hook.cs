@@ -295,7 +295,7 @@ namespace peldador.Cydevex.Weapons
                     Vector3 normalizedDeltaPositionIgnoringY = deltaPosition.NormalizedIgnoringY();
 
                     // Velocity calculation
-                    IVelocityProvider velocityProvider = mMoveToProvider;
+                    IVelocityProvider velocityProvider = (IVelocityProvider)mMoveToProvider;
                     Vector3 velocity = normalizedDeltaPositionIgnoringY *
                         VectorExtensions.GetDistortionScale(normalizedDeltaPositionIgnoringY) * 
                         velocityProvider.AbsoluteVelocity;

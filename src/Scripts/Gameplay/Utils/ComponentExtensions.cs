@@ -28,5 +28,27 @@ namespace peldador.Utils
             }
 
         }
+
+        public static void TranslateTo (this Transform transform, Vector3 position)
+        {
+            transform.position = position;
+        }
+
+        public static Transform FindChild (this Transform transform, string name, bool recursive)
+        {
+            foreach (Transform child in transform)
+            {
+                if (child.name == name)
+                {
+                    return child;
+                }
+                Transform found = recursive ? child.FindChild (name, true) : null;
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
     }
 }

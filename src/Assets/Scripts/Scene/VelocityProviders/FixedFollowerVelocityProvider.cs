@@ -1,4 +1,3 @@
-using peldador.Physics;
 using UnityEngine;
 
 namespace peldador.Cydevex.VelocityProviders {

@@ -9,6 +9,16 @@ namespace peldador.Utils
         public static string AssetsFolderName { get { return _mAssetsFolderName; } set { _mAssetsFolderName = value; } }
 
 
+        public static string WithExtension(this string path, string extension)
+        {
+            return Path.ChangeExtension(path, extension);
+        }
+
+        public static string ToResourcesFilePath(this string path)
+        {
+            return Path.ChangeExtension(path, null).Replace('\\', '/');
+        }
+
         public static string CompletePathToAsset(string path, string extension = "", string addition = "")
         {
             string completePath = path;

@@ -56,7 +56,7 @@ namespace peldador.Cydevex.AreaManagement {
 			return mCachedHashCode.Value;
 		}
 
-		public override Boolean Equals(Object obj) {
+		public override Boolean Equals(object obj) {
 			if (obj is AreaIdentification) {
 				AreaIdentification otherAreaIdentification = (AreaIdentification)obj;
 				return this.XStartIndex == otherAreaIdentification.XStartIndex 

@@ -127,7 +127,7 @@ namespace peldador.Cydevex.AreaManagement {
 			
 			Boolean activatedCheckpoint = false;
 			Int32 newCheckpoint = -1;
-			if (currentArea.SpawnPoints.Any(spawnPoint => LoadingManager.TryGetCheckpointNumber(spawnPoint.Alias, out newCheckpoint))) {
+			if (currentArea.SpawnPoints.Any(spawnPoint => LoadingManager.TryGetCheckpointNumber(spawnPoint.Alias, ref newCheckpoint))) {
 				if (LoadingManager.Checkpoint == null || LoadingManager.Checkpoint.Value < newCheckpoint) {
 					activatedCheckpoint = true;
 					LoadingManager.Checkpoint = newCheckpoint;

@@ -10,7 +10,7 @@ namespace peldador.Cydevex.AreaManagement {
 			}
 		}
 
-		public Vector3 NormalizePosition(Area area) {
+		public override Vector3 NormalizePosition(Area area) {
 			return area.Bounds.min + this.Position;
 		}
 

@@ -9,6 +9,8 @@ namespace peldador.Cydevex.AreaManagement {
 			}
 		}
 
+		public abstract Vector3 NormalizePosition(Area area);
+
 		[SerializeField] private String _alias;
 	}
 }

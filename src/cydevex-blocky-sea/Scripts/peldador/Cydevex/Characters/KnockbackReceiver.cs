@@ -1,5 +1,4 @@
 using System;
-using peldador.Physics;
 using peldador.Cydevex.AreaManagement;
 using peldador.Cydevex.Collisions;
 using peldador.Cydevex.Configurations;

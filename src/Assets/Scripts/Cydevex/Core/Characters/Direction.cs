@@ -1,0 +1,10 @@
+namespace peldador.Cydevex
+{
+    public enum Direction
+    {
+        North,
+        South,
+        East,
+        West
+    }
+}

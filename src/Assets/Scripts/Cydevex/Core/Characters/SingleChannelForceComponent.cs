@@ -1,0 +1,9 @@
+namespace peldador.Cydevex
+{
+    public enum SingleChannelForceComponent
+    {
+        R,
+        G,
+        B
+    }
+}

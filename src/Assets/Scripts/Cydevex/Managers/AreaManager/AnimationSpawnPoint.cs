@@ -1,0 +1,7 @@
+using System;
+
+namespace peldador.Cydevex.AreaManagement {
+	[Serializable]
+	public class AnimationSpawnPoint : SimpleSpawnPoint {
+	}
+}

@@ -1,0 +1,7 @@
+namespace peldador.Cydevex {
+	public enum ObjectLifetimeState {
+		Slept,
+		Awoken,
+		Activated
+	}
+}

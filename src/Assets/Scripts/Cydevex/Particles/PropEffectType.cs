@@ -1,0 +1,11 @@
+namespace peldador.Cydevex.Particles
+{
+    public enum PropEffectType
+    {
+        NormalBush,
+        CyanBush,
+        PurpleBush,
+        Stone,
+        Totem
+    }
+}

@@ -1,0 +1,6 @@
+namespace peldador.Cydevex.Effects
+{
+    public class HookHighlighter : HitTintApply
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace peldador.Cydevex
+{
+	public class CancelCombatHitParticle : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace peldador.Cydevex.Particles
+{
+	public enum ImprovedTrailAlias
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace peldador.Cydevex
+{
+    public enum HookMode
+    {
+        Going,
+        GoingUp,
+        ReturningEmpty,
+        ReturningWithSomething
+    }
+}

@@ -1,0 +1,9 @@
+namespace peldador.Cydevex.Weapons
+{
+    public enum HookReturnType
+    {
+        Empty,
+        Pulling,
+        Travelling
+    }
+}

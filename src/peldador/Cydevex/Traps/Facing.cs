@@ -1,0 +1,10 @@
+namespace peldador.Cydevex.Traps
+{
+    public enum Facing
+    {
+        North,
+        South,
+        East,
+        West
+    }
+}
