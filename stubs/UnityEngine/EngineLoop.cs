@@ -97,6 +97,7 @@ namespace UnityEngine {
 			Physics.ResetState();
 			Resources.ResetState();
 			PlayerPrefs.ResetState();
+			Social.ResetState();
 			Camera.main = null;
 		}
 

@@ -268,3 +268,28 @@ namespace UnityEngine.SceneManagement {
 		}
 	}
 }
+
+namespace UnityEngine.SocialPlatforms {
+	public interface ILocalUser {
+		bool authenticated { get; }
+		void Authenticate(Action<bool> callback);
+	}
+}
+
+namespace UnityEngine {
+	/// Unity's Social API over a plain sign-in/achievements stand-in: sign-in succeeds; reports are recorded in Reported.
+	public static class Social {
+		class LocalUser : SocialPlatforms.ILocalUser {
+			public bool authenticated { get; set; }
+			public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
+		}
+		static LocalUser sLocalUser = new LocalUser();
+		/// The achievement ids and progress reported, in order.
+		public static readonly List<(string id, double progress)> Reported = new List<(string, double)>();
+		public static bool AchievementsUIShown { get; private set; }
+		public static SocialPlatforms.ILocalUser localUser { get { return sLocalUser; } }
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Reported.Add((achievementID, progress)); callback?.Invoke(true); }
+		public static void ShowAchievementsUI() { AchievementsUIShown = true; }
+		internal static void ResetState() { sLocalUser = new LocalUser(); Reported.Clear(); AchievementsUIShown = false; }
+	}
+}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using peldador.Cydevex.VFX;
 
 namespace peldador.Cydevex.Inventory
 {

@@ -1,5 +1,5 @@
 using peldador.Cydevex.LevelManagement;
-using peldador.Cydevex.Persistence.PersistenceBridge;
+using static peldador.Cydevex.Persistence.PersistenceBridge;
 using System;
 using System.Collections.Generic;
 using System.Text;

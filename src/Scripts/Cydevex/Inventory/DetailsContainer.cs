@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using peldador.Utils;
-using peldador.Utils.UGUI;
 using UnityEngine;
 
 #pragma warning disable 0649

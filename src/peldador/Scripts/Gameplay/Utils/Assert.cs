@@ -8,5 +8,10 @@ namespace peldador.Utils
         public static void AssertTrue (bool condition, string msg)
         {
         }
+
+        public static void ShouldNeverHappen (string msg)
+        {
+            UnityEngine.Debug.LogError (msg);
+        }
     }
 }

@@ -1,0 +1,10 @@
+namespace peldador.Cydevex
+{
+	public enum FishingRodSkins
+	{
+		Default = 0,
+		Stunner,
+		Poisoner,
+		BetterShockwave
+	}
+}

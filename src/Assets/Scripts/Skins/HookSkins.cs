@@ -1,0 +1,10 @@
+namespace peldador.Cydevex
+{
+	public enum HookSkins
+	{
+		Default = 0,
+		Area,
+		Range,
+		Speed
+	}
+}

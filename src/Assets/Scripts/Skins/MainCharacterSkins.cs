@@ -1,0 +1,10 @@
+namespace peldador.Cydevex
+{
+	public enum MainCharacterSkins
+	{
+		Default = 0,
+		Armor,
+		Disguise,
+		Speed
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace peldador.Utils.Security
+{
+	public class UnableToDecryptException : Exception
+	{
+	}
+}
