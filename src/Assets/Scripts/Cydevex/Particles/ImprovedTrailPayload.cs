@@ -5,7 +5,7 @@ using peldador.Utils;
 
 namespace peldador.Cydevex.Particles
 {
-    public class ImprovedTrailPayload : MonoBehaviour
+    public class ImprovedTrailPayload
     {
         private TrailRenderer_Base _mTrailRenderer;
         private PoolElement _mPoolElement;

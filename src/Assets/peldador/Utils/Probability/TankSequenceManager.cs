@@ -8,7 +8,7 @@ using peldador.Utils;
 
 namespace peldador.Utils.Probability
 {
-    public class TankSequenceManager : MonoBehaviour
+    public class TankSequenceManager
     {
         #region members
 

@@ -128,7 +128,7 @@ namespace peldador.Cydevex.Views.LevelSelect
 			mScaleAnimation = new GameobjectAbsoluteScaleAnimation(ANIMATION_TIME_AND_SCALES.GetTimes(), ANIMATION_TIME_AND_SCALES.GetValues(), transform.localScale);
 			mScaleAnimation.AnimationEnded += OnScaleAnimationEnded;
 			SoundManager.PlayLevelSelectNextLevelAppear();
-			CodeAnimationManager.Instance.ActivateAnimation(mScaleAnimation, gameObject);
+			CodeAnimationManager.Instance.ActivateAnimation(mScaleAnimation, new object[] { gameObject });
 			
 			FocusChanged(StartFocusTransform);
 			return true;

@@ -96,11 +96,11 @@ namespace peldador.Utils
 
         }
 
-        public void ActivateAnimation(AbstractCodeAnimation anim, object[] objs, bool ignoreIfBeingUsed = false, float speed = 1)
+        public void ActivateAnimation(AbstractCodeAnimation anim, object[] objs, bool ignoreIfBeingUsed = false, float animationSpeed = 1)
         {
             if (!this.mActiveAnimationsList.Contains(anim))
             { 
-                anim.ActivateAnimation(objs, speed);
+                anim.ActivateAnimation(objs, animationSpeed);
                 this.mActiveAnimationsList.Add(anim);
             }
         }

@@ -12,7 +12,7 @@ namespace peldador.Utils.Animations
 
 		#region Standard Methods
 
-		public GameobjectAbsoluteScaleAnimation(float[] keyTimes, System.ValueType[] keyValues, System.ValueType initialValue,bool loop):base(keyTimes,keyValues,initialValue,loop){}
+		public GameobjectAbsoluteScaleAnimation(float[] keyTimes, System.ValueType[] keyValues, System.ValueType initialValue,bool loop = false):base(keyTimes,keyValues,initialValue,loop){}
 
 		#endregion
 

@@ -12,7 +12,7 @@ namespace peldador.Utils.Animations
 
         #region Standard Methods
 
-        public GameobjectAlphaAnimation(float[] keyTimes, System.ValueType[] keyValues, System.ValueType initialValue, bool loop)
+        public GameobjectAlphaAnimation(float[] keyTimes, System.ValueType[] keyValues, System.ValueType initialValue, bool loop = false)
             : base(keyTimes, keyValues, initialValue, loop) { }
 
         #endregion

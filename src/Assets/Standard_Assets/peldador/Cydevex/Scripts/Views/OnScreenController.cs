@@ -92,7 +92,7 @@ namespace peldador.Cydevex.Views
 				sController.mAttackButton.gameObject.SetActive(value);
 
 				if (value && animate) {
-					CodeAnimationManager.Instance.ActivateAnimation(btnAppearAnim, sController.mAttackButton.gameObject);
+					CodeAnimationManager.Instance.ActivateAnimation(btnAppearAnim, new object[] { sController.mAttackButton.gameObject });
 
 					Animator anim = sController.mAttackButton.GetComponentInChildren<Animator>(true);
 					anim.gameObject.SetActive(true);

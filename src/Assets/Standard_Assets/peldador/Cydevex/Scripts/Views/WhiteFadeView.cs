@@ -65,7 +65,7 @@ namespace peldador.Cydevex.Views
             mAnimation = new GameobjectAlphaAnimation(timePositions, values, initialAlpha);
             mAnimation.AnimationEnded += OnAnimationEnded;
 
-            CodeAnimationManager.Instance.ActivateAnimation(mAnimation, _fadeBackground.gameObject);
+            CodeAnimationManager.Instance.ActivateAnimation(mAnimation, new object[] { _fadeBackground.gameObject });
         }
 
         private void OnAnimationEnded(object sender, AbstractCodeAnimation.AnimationEndedEventArgs e)
