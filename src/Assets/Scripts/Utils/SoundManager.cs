@@ -1302,7 +1302,7 @@ namespace peldador.Cydevex
 						PlayOneShot("event:/CHAR/CHR_WALKING_WOOD", Vector3.zero);
 						break;
 					case GroundType.Water:
-						PlayOneShot("event:/CHAR/CHR_WALKING_WATER", Vector3.zero);
+						PlayOneShot("event:/CHAR/CHR_WALKING_SLIME", Vector3.zero);
 						break;
 					case GroundType.Rock:
 						PlayOneShot("event:/CHAR/CHR_WALKING_ROCK", Vector3.zero);
@@ -1604,7 +1604,7 @@ namespace peldador.Cydevex
 
 		public static void PlayRangedShieldSelfPull(Vector3 position)
 		{
-			PlayOneShot ("event:/ENEMY/EN_RSH_DEATH", position);
+			PlayOneShot ("event:/ENEMY/EN_RSH_SELF_PULL", position);
 		}
 
 		public static void PlayRangedShieldDeath(Vector3 position)
@@ -1645,7 +1645,7 @@ namespace peldador.Cydevex
 
 		public static void PlayPiranhaFishPull(Vector3 position)
 		{
-			PlayOneShot ("event:/ENEMY/EN_AXE_DMG_TAKEN_SHOUT", position);
+			PlayOneShot ("event:/ENEMY/EN_AXE_SELF_PULL", position);
 		}
 
 		public static void PlayPiranhaFishDeath(Vector3 position)
