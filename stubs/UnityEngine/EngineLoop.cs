@@ -72,6 +72,7 @@ namespace UnityEngine {
 		internal sealed class Invocation { public MonoBehaviour Owner; public string Method; public float Time; public float Repeat; }
 
 		static readonly List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
+		static readonly List<ParticleSystem> sParticleSystems = new List<ParticleSystem>();
 		static readonly List<Object> sDestroyQueue = new List<Object>();
 		static readonly List<(Object obj, float time)> sTimedDestroys = new List<(Object, float)>();
 		static float sFixedAccumulator;
@@ -88,7 +89,7 @@ namespace UnityEngine {
 			foreach (GameObject go in GameObject.sLive.ToArray()) { go.mDestroyed = true; foreach (Component c in go.mComponents) c.mDestroyed = true; }
 			GameObject.sLive.Clear();
 			ScriptableObject.sLive.Clear();
-			sBehaviours.Clear(); sDestroyQueue.Clear(); Exceptions.Clear(); sTimedDestroys.Clear();
+			sBehaviours.Clear(); sParticleSystems.Clear(); sDestroyQueue.Clear(); Exceptions.Clear(); sTimedDestroys.Clear();
 			Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; Time.sFrameDelta = 1f / 60f;
 			Time.sTime = Time.sUnscaledTime = Time.sFixedTime = Time.sLevelLoadTime = 0f; Time.frameCount = 0;
 			sFixedAccumulator = 0f;
@@ -126,6 +127,8 @@ namespace UnityEngine {
 				} finally { Time.sInFixed = false; }
 			}
 			ForEachActive("Update");
+			sParticleSystems.RemoveAll(p => p.mDestroyed);
+			foreach (ParticleSystem p in sParticleSystems.ToArray()) if (p.gameObject.activeInHierarchy) Messages.Call(p, "Update");
 			RunCoroutines(c => !(c.mWaiting is WaitForFixedUpdate) && !(c.mWaiting is WaitForEndOfFrame));
 			RunInvokes();
 			ForEachActive("LateUpdate");
@@ -154,6 +157,7 @@ namespace UnityEngine {
 
 		internal static void OnComponentAdded(Component c) {
 			if (c is MonoBehaviour mb) sBehaviours.Add(mb);
+			if (c is ParticleSystem ps) { sParticleSystems.Add(ps); if (c.gameObject.activeInHierarchy) Messages.Call(ps, "Awake"); }
 			if (c.gameObject.activeInHierarchy) Awaken(c);
 		}
 
