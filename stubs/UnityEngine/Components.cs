@@ -28,6 +28,7 @@ namespace UnityEngine {
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
+		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 		public void SetColor(string name, Color value) { mValues[name] = value; }
 		public Color GetColor(string name) { return mValues.TryGetValue(name, out object v) ? (Color)v : Color.white; }
 		public void SetFloat(string name, float value) { mValues[name] = value; }

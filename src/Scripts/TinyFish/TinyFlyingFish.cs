@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Rendering;
-using peldador.PackageConnector;
 using peldador.Cydevex.Traps;
 using peldador.Cydevex.Sorting;
 using peldador.Utils.Pause;

@@ -11,6 +11,7 @@ using peldador.Utils;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using LayerSystemViews = peldador.Cydevex.Views.LayerSystemViews;
 
 namespace peldador.Cydevex.LevelManagement
 {

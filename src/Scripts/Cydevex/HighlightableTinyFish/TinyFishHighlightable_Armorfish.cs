@@ -1,7 +1,6 @@
 using peldador.Cydevex.Characters;
 using UnityEngine;
 using peldador.Cydevex.Characters.Enemies;
-using peldador.Cydevex.Constants;
 using peldador.Cydevex.Controllers;
 using peldador.Cydevex.Views;
 

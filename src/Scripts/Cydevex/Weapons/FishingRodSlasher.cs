@@ -4,7 +4,6 @@ using peldador.Cydevex.Characters.Bosses;
 using peldador.Cydevex.Configurations;
 using peldador.Cydevex.Configurations.FishingRod;
 using peldador.Cydevex.Inventory;
-using peldador.Cydevex.Inventory.Equipment;
 using peldador.Cydevex.Inventory.Skins.FishingRod;
 using peldador.Cydevex.Particles;
 using peldador.Utils;

@@ -20,6 +20,8 @@ namespace peldador.Utils
         internal const uint INFINITY_NUMBER_OF_TIMES_TO_CALL = 0;
         internal const string ASSET_FILE_NAME_FORMAT = "asset";
         internal const int LEFT_MOUSE_BUTTON_INDEX = 0;
+        internal const int HOOKABLE_LAYER = 12;
+        internal const int AIM_LAYER = 29;
         internal const string LOCALE_FOLDER_NAME = "Locale";
         internal const string UNITY_3D_PACKAGE_IDENTIFIER = "com.unity3d.player.UnityPlayer";
         internal const string FACEBOOK_PROFILE_INTENT_FORMAT = "fb://profile/{0}";

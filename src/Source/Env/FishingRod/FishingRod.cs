@@ -4,7 +4,6 @@ using peldador.Cydevex.Configurations;
 using peldador.Cydevex.Collisions;
 using peldador.Cydevex.AreaManagement;
 using peldador.Cydevex.Inventory.Skins.FishingRod;
-using peldador.Cydevex.StatusEffects;
 using peldador.Utils;
 using peldador.Utils.Animations;
 using peldador.Utils.Pause;

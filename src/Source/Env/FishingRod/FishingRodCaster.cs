@@ -3,7 +3,6 @@ using peldador.Cydevex.Collisions;
 using peldador.Cydevex.HookPullable;
 using peldador.Cydevex.Inventory.Skins.FishingRod;
 using peldador.Cydevex.Particles;
-using peldador.Cydevex.Scenery;
 using peldador.Utils;
 using peldador.Utils.Pause;
 using peldador.Cydevex.AreaManagement;
@@ -304,7 +303,7 @@ namespace peldador.Cydevex.Weapons
 			// Pull-test collider
 			Collider pullTestCollider = null;
 			Vector3 testColliderSize;
-			if (elementToPull.TryGetPullTestCollider(out pullTestCollider))
+			if (elementToPull.TryGetPullTestCollider(ref pullTestCollider))
 			{
 				testColliderSize = pullTestCollider.bounds.size;
 				position = new Vector3(position.x, pullTestCollider.transform.position.y, position.z);

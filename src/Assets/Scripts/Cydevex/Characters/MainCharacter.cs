@@ -1,7 +1,5 @@
 using peldador.Cydevex.AreaManagement;
-using peldador.Cydevex.Background;
 using peldador.Cydevex.CameraManagement;
-using peldador.Cydevex.Commands;
 using peldador.Cydevex.Configurations;
 using peldador.Cydevex.Controllers;
 using peldador.Cydevex.Inventory;
@@ -14,7 +12,6 @@ using peldador.Cydevex.Views;
 using peldador.Cydevex.Weapons;
 using peldador.Utils;
 using peldador.Utils.Animations;
-using peldador.Utils.Animators;
 using peldador.Utils.Pause;
 using Rewired;
 using System;
@@ -469,8 +466,8 @@ namespace peldador.Cydevex.Characters
                     sprite.enabled = true;
                 });
             },
-            repeatCount: 1,
-            waitTime: Configuration.InvulnerabilityTime);
+            numberOfTimesToCall: 1,
+            interval: Configuration.InvulnerabilityTime);
         }
 
         #endregion

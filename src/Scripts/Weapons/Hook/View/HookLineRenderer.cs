@@ -54,7 +54,7 @@ namespace peldador.Cydevex
 
 		private void OnPositionsSet()
 		{
-			if ( CurrentMode == HookMode.GoingUp || CurrentMode == HookMode.ReturningEmpty )
+			if ( CurrentMode == HookMode.Going || CurrentMode == HookMode.ReturningEmpty )
 			{
 				Vector3 direction = ( mFinalPos - mInitialPos ).normalized;
 				Vector3 yFactor = ( Quaternion.Euler( 0f, -90f, 0f ) * direction );
@@ -70,7 +70,7 @@ namespace peldador.Cydevex
 					float y = GetY( normalizedX );
 					y = ApplyWaveDecayOnY( y, normalizedX );
 
-					if ( CurrentMode == HookMode.GoingUp )
+					if ( CurrentMode == HookMode.Going )
 					{
 						y = ApplyDistanceDecay( y );
 					}
