@@ -186,6 +186,7 @@ namespace UnityEngine {
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { mParameters[name] = value; }
 		public float GetFloat(string name) { return mParameters.TryGetValue(name, out object v) ? (float)v : 0f; }
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
+		public void Stop() { mState = null; }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime) { mState = stateName; mStateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime; }
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { Play(stateNameHash.ToString(), layer, normalizedTime); }

@@ -37,8 +37,19 @@ public class tk2dTextMesh : MonoBehaviour
     public tk2dFontData font;
     public Vector3 scale = Vector3.one;
     public float LineSpacing;
+    public int maxChars = 16;
 
     public void Commit() { }
+
+    // Stand-in's estimate: a character is half a line wide, a line is one unit high, times the mesh's scale.
+    public Bounds GetEstimatedMeshBoundsForString(string str)
+    {
+        string[] lines = str.Split('\n');
+        int longest = 0;
+        foreach (string line in lines) longest = Math.Max(longest, line.Length);
+        Vector3 size = new Vector3(longest * 0.5f * scale.x, lines.Length * scale.y, 0f);
+        return new Bounds(new Vector3(size.x / 2f, -size.y / 2f, 0f), size);
+    }
 }
 
 public class tk2dTileMapData : ScriptableObject

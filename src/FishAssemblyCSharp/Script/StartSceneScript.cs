@@ -1,15 +1,10 @@
 using UnityEngine;
 using peldador.Cydevex.Controllers;
-using peldador.Cydevex.Achievements;
-using peldador.Cydevex.PlayGames;
 using peldador.Cydevex.Views;
 using peldador.Utils;
 using peldador.Utils.LayerSystem;
-using peldador.Utils.Zones;
 using peldador.Cydevex.GamingSocialNetwork;
-using peldador.Cydevex.GUI;
 using peldador.Utils.Pause;
-using peldador.Cydevex.GUI.Objects;
 using peldador.Cydevex.Inventory;
 
 namespace peldador.Cydevex {

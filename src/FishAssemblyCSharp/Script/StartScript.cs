@@ -1,9 +1,7 @@
-using peldador.Cydevex.Achievements;
 using peldador.Cydevex.Controllers;
 using peldador.Cydevex.GamingSocialNetwork;
 using peldador.Cydevex.Inventory;
-using peldador.Cydevex.Persistence.PersistenceBridge;
-using peldador.M2HLocalization;
+using static peldador.Cydevex.Persistence.PersistenceBridge;
 using peldador.Cydevex.Views;
 using peldador.Cydevex.Views.Loading;
 using peldador.Utils;
@@ -29,7 +27,7 @@ namespace peldador.Cydevex {
 				RewiredInitializer.Initialize();
 
 				InventoryManager.Load(SavedInventory.Instance);
-				LocalizationManager.LoadWithoutFallback<M2HLocalizationParser>();
+				LocalizationManager.LoadWithoutFallback<UnityAssetLocalizationParser>();
 
 				PoolInitializer.Initialize();
 				ViewLoader.Initialize();

@@ -1,5 +1,5 @@
 namespace peldador.Cydevex {
-    using peldador.Cydevex.Persistence.PersistenceBridge;
+    using static peldador.Cydevex.Persistence.PersistenceBridge;
     using peldador.Cydevex.Views.Loading;
     using peldador.Utils;
     using peldador.Utils.LayerSystem;

@@ -75,7 +75,7 @@ namespace peldador.Cydevex
         public const int ACHIEVEMENT_CAMPAIGN_KILLS_NUMBER_OF_ENEMIES = 3;
         public const int ACHIEVEMENT_UNHARMED_LEVEL_FINISH_QUANTITY = 15;
 
-        public static readonly LevelIdentification INITIAL_UNLOCKED_LEVEL = new LevelIdentification(world: 1, number: 1);
+        public static readonly LevelIdentification INITIAL_UNLOCKED_LEVEL = new LevelIdentification(campaignId: 1, levelId: 1);
 
         public static readonly Dictionary<int, string[]> WHALE_DIALOGS_FOR_WORLDS = new Dictionary<int, string[]>
         {

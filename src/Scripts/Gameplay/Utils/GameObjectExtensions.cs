@@ -15,7 +15,7 @@ namespace peldador.Utils
             }
             else
             {
-                includedObjs = obj.transform.AsEnumerable ();
+                includedObjs = IEnumerableExtensions.AsEnumerable (obj.transform);
             }
 
             if (includedObjs != null && includedObjs.Count () > 0)
@@ -34,7 +34,7 @@ namespace peldador.Utils
             return new Bounds ();
         }
 
-        public static Vector3 GetSize (this GameObject obj, bool recursive, bool includeInactive)
+        public static Vector3 GetSize (this GameObject obj, bool recursive = true, bool includeInactive = false)
         {
             var bounds = obj.GetBounds (recursive, includeInactive);
             return bounds.size;

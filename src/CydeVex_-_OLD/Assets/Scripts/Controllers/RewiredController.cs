@@ -1,4 +1,3 @@
-using peldador.Cydevex.Input;
 using peldador.Utils;
 using Rewired;
 using UnityEngine;

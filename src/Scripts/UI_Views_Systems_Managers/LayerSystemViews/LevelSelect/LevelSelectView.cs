@@ -517,7 +517,7 @@ namespace peldador.Cydevex.Views.LevelSelect
 		}
 
 		#region Touches
-		public override bool OnTouch(Vector3 screenPosition, InputManager.TouchPhases touchPhase, int fingerId)
+		public override bool OnTouch(Vector3 screenPosition, peldador.Utils.LayerSystem.InputManager.TouchPhases touchPhase, int fingerId)
 		{
 			if(mIsInteractivityEnabled)
 			{

@@ -1,4 +1,3 @@
-using System.Ext;
 using UnityEngine;
 using peldador.Utils;
 using peldador.Utils.LayerSystem;

@@ -1,0 +1,8 @@
+namespace peldador.Cydevex
+{
+	public enum CutsceneType
+	{
+		Intro,
+		Final
+	}
+}

@@ -1,0 +1,9 @@
+namespace peldador.Cydevex
+{
+	public enum TouchMovementControllerTypes
+	{
+		Free,
+		Fixed,
+		Joystick = Free
+	}
+}
