@@ -384,6 +384,10 @@ namespace UnityEngine {
 		public override Bounds bounds { get { Bounds b = sharedMesh != null ? sharedMesh.bounds : new Bounds(); return new Bounds(transform.TransformPoint(b.center), Vector3.Scale(b.size, transform.lossyScale)); } }
 	}
 
+	public class Rigidbody2D : Component {
+		public Vector2 velocity { get; set; }
+		public bool isKinematic { get; set; }
+	}
 	public class Rigidbody : Component {
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }

@@ -4,8 +4,6 @@ using peldador.tk2d.Animations;
 using peldador.Cydevex.AreaManagement;
 using peldador.Utils;
 using peldador.Utils.Animations;
-using Pixelplacement;
-using System.Ext;
 
 namespace peldador.Cydevex.Views
 {
