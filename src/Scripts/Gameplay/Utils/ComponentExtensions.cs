@@ -33,22 +33,5 @@ namespace peldador.Utils
         {
             transform.position = position;
         }
-
-        public static Transform FindChild (this Transform transform, string name, bool recursive)
-        {
-            foreach (Transform child in transform)
-            {
-                if (child.name == name)
-                {
-                    return child;
-                }
-                Transform found = recursive ? child.FindChild (name, true) : null;
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
     }
 }
