@@ -1,0 +1,8 @@
+namespace peldador.Cydevex.Views
+{
+	public enum ItemSelectorLookDirection
+	{
+		Left,
+		Right
+	}
+}
