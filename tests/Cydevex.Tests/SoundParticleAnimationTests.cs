@@ -1,10 +1,28 @@
+using peldador.Cydevex.Particles;
 using peldador.Cydevex.Views.LayerSystemViews;
 using peldador.Utils;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Cydevex.Tests {
 	public class SoundParticleAnimationTests : EngineTest {
+		[Fact]
+		public void CombatHitParticleIsPoppedFromItsPoolPlayedAndReturnedWhenDone() {
+			ParticleRetriever.CreatePools();
+			CombatHitMaker.Create(new Vector3(3f, 0f, 4f));
+			ParticleSystem hit = Object.FindObjectsOfType<OneShotParticleDestroyer>().Single().GetComponent<ParticleSystem>();
+			Transform pool = hit.transform.parent;
+			Assert.Equal(new Vector3(3f, 0f, 4f), hit.transform.position);
+			Assert.True(hit.isPlaying);
+
+			EngineLoop.RunUntil(() => !hit.gameObject.activeSelf, 1000);
+			Assert.False(hit.gameObject.activeSelf);
+			Assert.Equal(pool, hit.transform.parent);
+			Assert.Equal(Vector3.zero, hit.transform.position);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		[Fact]
 		public void CodeAnimationScalesTheNewBadgeToItsEndValueOverFramesThenRepeatsUntilStopped() {
 			CodeAnimationManager.Initialize();
