@@ -186,6 +186,7 @@ namespace UnityEngine {
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { mParameters[name] = value; }
 		public float GetFloat(string name) { return mParameters.TryGetValue(name, out object v) ? (float)v : 0f; }
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
+		public void Stop() { mState = null; }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime) { mState = stateName; mStateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime; }
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { Play(stateNameHash.ToString(), layer, normalizedTime); }
@@ -384,6 +385,10 @@ namespace UnityEngine {
 		public override Bounds bounds { get { Bounds b = sharedMesh != null ? sharedMesh.bounds : new Bounds(); return new Bounds(transform.TransformPoint(b.center), Vector3.Scale(b.size, transform.lossyScale)); } }
 	}
 
+	public class Rigidbody2D : Component {
+		public Vector2 velocity { get; set; }
+		public bool isKinematic { get; set; }
+	}
 	public class Rigidbody : Component {
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
