@@ -3,7 +3,6 @@ using peldador.Cydevex.Inventory;
 using peldador.Utils;
 using peldador.Utils.LayerSystem;
 using peldador.Utils.Text;
-using peldador.Utils.UGUI;
 using peldador.tk2d;
 using UnityEngine;
 

@@ -6,8 +6,6 @@ using peldador.Cydevex.Controllers;
 using peldador.Utils;
 using peldador.Utils.LayerSystem;
 using peldador.Utils.Text;
-using peldador.Utils.UI;
-using peldador.Utils.UGUI;
 using peldador.tk2d;
 
 #pragma warning disable 0649

@@ -5,8 +5,6 @@ using peldador.Cydevex.LevelManagement;
 using peldador.Cydevex.Controllers;
 using peldador.Utils;
 using peldador.Utils.LayerSystem;
-using peldador.Utils.UI;
-using peldador.Utils.UGUI;
 using peldador.tk2d;
 
 #pragma warning disable 0649
