@@ -1,5 +1,6 @@
 // Stand-in for Unity's services: Debug (to the console), Application, Screen, PlayerPrefs (in memory, Save() to one
-// file), Input (state set by the host), SceneManager (names only: engine scenes are not written) and the attributes.
+// file), Input (state set by the host), SceneManager (names only: engine scenes are not written), Social (plain sign-in and
+// achievements: sign-in succeeds, reports are recorded) and the attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
