@@ -24,7 +24,7 @@ namespace peldador.Cydevex.GamingSocialNetwork
 
 		public static void Authenticate()
 		{
-			Social.localUser.Authenticate(success => Debug.Log("Social network authenticated: " + success));
+			Social.localUser.Authenticate(success => { });
 		}
 
 		public static void ReportAchievement(Achievements achievement)
