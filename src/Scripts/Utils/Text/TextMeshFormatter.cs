@@ -21,7 +21,7 @@ namespace peldador.Utils.Text
 			if (template != null)
 			{
 				textMesh.Scale = template.Scale;
-				formattedText = BreakLines(textMesh, text, template.Size.x);
+				formattedText = template.Size.x > 0f ? BreakLines(textMesh, text, template.Size.x) : text;
 
 				float height = textMesh.GetEstimatedMeshBoundsForString(formattedText).size.y;
 				if (height > template.Size.y)
