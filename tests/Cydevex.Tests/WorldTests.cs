@@ -1,4 +1,6 @@
+using peldador.Cydevex;
 using peldador.Cydevex.Sorting;
+using peldador.Utils.Pause;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +33,38 @@ namespace Cydevex.Tests {
 			walker.transform.position = new Vector3(0, 0, 50);
 			EngineLoop.Step();
 			Assert.True(walker.sortingOrder > near.sortingOrder);
+		}
+
+		[Fact]
+		public void PausingFreezesTheGroupAndResumingThawsItAndASlowDownGivesTimeBack() {
+			OverallPausableBehaviourGroup.Create();
+			var body = new GameObject("Body");
+			var rigidbody = body.AddComponent<Rigidbody>();
+			rigidbody.velocity = new Vector3(100, 0, 0);
+			Animator animator = body.AddComponent<Animator>();
+			PausableBehaviour pausable = body.AddComponent<PausableBehaviour>();
+			EngineLoop.RunSeconds(0.5f);
+			float x = body.transform.position.x;
+			Assert.True(x > 40);
+
+			PhysicsPauseManager.Instance.Pause();
+			EngineLoop.RunSeconds(0.5f);
+			Assert.Equal(x, body.transform.position.x);
+			Assert.True(pausable.IsPaused);
+			Assert.False(animator.enabled);
+
+			PhysicsPauseManager.Instance.Resume();
+			EngineLoop.RunSeconds(0.5f);
+			Assert.True(body.transform.position.x > x + 40);
+			Assert.False(pausable.IsPaused);
+			Assert.True(animator.enabled);
+
+			bool finished = false;
+			SlowDownManager.Apply(() => finished = true);
+			Assert.Equal(0f, Time.timeScale);
+			EngineLoop.RunSeconds(0.1f);
+			Assert.True(finished);
+			Assert.Equal(1f, Time.timeScale);
 		}
 	}
 }
