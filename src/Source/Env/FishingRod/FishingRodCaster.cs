@@ -304,7 +304,7 @@ namespace peldador.Cydevex.Weapons
 			// Pull-test collider
 			Collider pullTestCollider = null;
 			Vector3 testColliderSize;
-			if (elementToPull.TryGetPullTestCollider(out pullTestCollider))
+			if (elementToPull.TryGetPullTestCollider(ref pullTestCollider))
 			{
 				testColliderSize = pullTestCollider.bounds.size;
 				position = new Vector3(position.x, pullTestCollider.transform.position.y, position.z);

@@ -544,9 +544,10 @@ namespace peldador.Cydevex.Characters
             }
             else
             {
-                float step = ((IVelocityProvider)provider).AbsoluteVelocity * deltaTime;
+                Vector3 normalizedOffset = offset.NormalizedIgnoringY();
+                float step = ((IVelocityProvider)provider).AbsoluteVelocity * normalizedOffset.GetDistortionScale() * deltaTime;
                 arrived = step >= offset.magnitude || (timeStoppable != null && mMoveToElapsedTime >= timeStoppable.Time);
-                MoveRigidbodyPosition(arrived ? destination : position + offset.NormalizedIgnoringY() * step);
+                MoveRigidbodyPosition(arrived ? destination : position + normalizedOffset * step);
             }
 
             if (mLookToMoveToDestination && !offset.IsStoppedOnlyXAndZ())
