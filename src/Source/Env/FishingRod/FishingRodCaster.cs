@@ -3,7 +3,6 @@ using peldador.Cydevex.Collisions;
 using peldador.Cydevex.HookPullable;
 using peldador.Cydevex.Inventory.Skins.FishingRod;
 using peldador.Cydevex.Particles;
-using peldador.Cydevex.Scenery;
 using peldador.Utils;
 using peldador.Utils.Pause;
 using peldador.Cydevex.AreaManagement;
