@@ -1,5 +1,8 @@
+using System.Reflection;
 using peldador.Cydevex;
+using peldador.Cydevex.AreaManagement;
 using peldador.Cydevex.Sorting;
+using peldador.Cydevex.Water;
 using peldador.Utils.Pause;
 using UnityEngine;
 using Xunit;
@@ -10,6 +13,85 @@ namespace Cydevex.Tests {
 			var go = new GameObject(name);
 			go.transform.position = position;
 			return go.AddComponent<SpriteRenderer>();
+		}
+
+		/// Sets a serialized field as the scene file would.
+		static T Set<T>(T target, string field, object value) {
+			for (var type = target.GetType(); type != null; type = type.BaseType) {
+				FieldInfo f = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (f != null) { f.SetValue(target, value); return target; }
+			}
+			throw new System.MissingFieldException(field);
+		}
+
+		static AreaDefinition Area(int x, string spawnAlias) {
+			var spawnPoint = Set(Set(new SimpleSpawnPoint(), "_alias", spawnAlias), "_position", new Vector3(100, 0, 100));
+			return new AreaDefinition(new AreaIdentification(x, x + 1, 1, 2), new[] { spawnPoint }, null);
+		}
+
+		/// A level scene as it holds its areas: a tile map two areas wide and one high, their definitions and the objects in them.
+		static AreaManager TwoAreasLevel() {
+			var tileMapObject = new GameObject("TileMap");
+			tk2dTileMap tileMap = tileMapObject.AddComponent<tk2dTileMap>();
+			tileMap.data = ScriptableObject.CreateInstance<tk2dTileMapData>();
+			tileMap.renderData = new GameObject("RenderData");
+			var chunk = new GameObject("Chunk");
+			chunk.transform.parent = tileMap.renderData.transform;
+			chunk.transform.position = new Vector3(1280, 0, 509);
+			chunk.transform.localScale = new Vector3(2560, 0, 1018);
+			chunk.AddComponent<MeshRenderer>();
+			var manager = new GameObject("AreaManager").AddComponent<AreaManager>();
+			Set(manager, "_areaContainer", tileMapObject.AddComponent<Tk2dAreaContainer>());
+			Set(manager, "_areaDefinitions", new[] { Area(1, "CHECKPOINT"), Area(2, "CHECKPOINT1") });
+			return manager;
+		}
+
+		static WaterCoast Coast(float x) {
+			var go = new GameObject("WaterCoast");
+			go.transform.position = new Vector3(x, 0, 500);
+			var sprite = new GameObject("Sprite");
+			sprite.transform.SetParent(go.transform, false);
+			sprite.AddComponent<MeshRenderer>();
+			sprite.AddComponent<Animator>();
+			go.AddComponent<AreaObjectLifetimeController>();
+			go.AddComponent<PausableBehaviour>();
+			return go.AddComponent<WaterCoast>();
+		}
+
+		[Fact]
+		public void SwitchingAreaSleepsTheOldAreaWakesTheNewAndRestoresItsSnapshot() {
+			Animator first = Coast(600).GetComponentInChildren<Animator>();
+			Animator second = Coast(1900).GetComponentInChildren<Animator>();
+			AreaManager manager = TwoAreasLevel();
+			manager.InitializeInCurrentSpawnPoint();
+
+			Area start = manager.CurrentArea, next = manager.GetNeighborhood(start.Identification)[0].Area;
+			Assert.Equal(Direction.East, manager.GetNeighborhood(start.Identification)[0].Direction);
+			Assert.Equal(new Vector3(99.5f, 0, 99.5f), start.GetCurrentSpawnPoint().NormalizePosition(start));
+			Assert.True(first.enabled);
+			Assert.Equal("WaterCoast", first.CurrentState);
+			Assert.False(second.enabled);
+			Assert.False(second.GetComponent<Renderer>().enabled);
+			first.Play("Elsewhere");
+
+			bool checkpoint = false;
+			manager.CurrentAreaSet += (sender, e) => checkpoint = e.ActivatedCheckpoint;
+			next.AwakeObjects();
+			start.SleepObjects(next);
+			manager.SetCurrentArea(next.Identification, true);
+			Assert.Same(next, manager.CurrentArea);
+			Assert.True(checkpoint);
+			Assert.Equal(1, LoadingManager.Checkpoint);
+			Assert.False(first.enabled);
+			Assert.True(second.enabled && second.GetComponent<Renderer>().enabled);
+			Assert.Equal("WaterCoast", second.CurrentState);
+
+			start.AwakeObjects();
+			next.SleepObjects(start);
+			manager.SetCurrentArea(start.Identification, true);
+			Assert.False(checkpoint);
+			Assert.True(first.enabled);
+			Assert.Equal("WaterCoast", first.CurrentState);
 		}
 
 		[Fact]
