@@ -1,12 +1,74 @@
+using System;
+using System.Collections.Generic;
+using FMOD.Studio;
+using FMODUnity;
+using peldador.Cydevex;
 using peldador.Cydevex.Particles;
 using peldador.Cydevex.Views.LayerSystemViews;
 using peldador.Utils;
+using peldador.Utils.Pause;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Cydevex.Tests {
 	public class SoundParticleAnimationTests : EngineTest {
+		[Fact]
+		public void SoundManagerPlaysOneShotsLoopsAndMusicSetsVolumesAndPausesWithTheGame() {
+			GameTimeScheduler.Create();
+			SoundManager.Initialize();
+			SoundManager.LoadAllBanks();
+			List<EventInstance> created = RuntimeManager.CreatedInstances;
+			Func<EventInstance[]> playing = () => created.Where(i => State(i) == PLAYBACK_STATE.PLAYING).ToArray();
+
+			SoundManager.PlayHookCast();
+			EventInstance oneShot = created.Last();
+			Assert.Equal(PLAYBACK_STATE.PLAYING, State(oneShot));
+			Assert.True(oneShot.released);
+
+			EventInstance[] before = playing();
+			SoundManager.PlayHookLoop(true);
+			EventInstance hookLoop = playing().Except(before).Single();
+			Assert.False(hookLoop.released);
+			SoundManager.BlwAttack01(Vector3.one);
+			EventInstance bossShot = created.Last();
+
+			TimeScalePauseManager.Instance.Pause();
+			Assert.True(Paused(hookLoop));
+			Assert.True(Paused(bossShot));
+			TimeScalePauseManager.Instance.Resume();
+			Assert.False(Paused(hookLoop));
+			Assert.False(Paused(bossShot));
+
+			SoundManager.PlayHookLoop(false);
+			Assert.Equal(PLAYBACK_STATE.STOPPED, State(hookLoop));
+
+			SoundManager.PlayMapBGM();
+			EventInstance map = created.Last();
+			SoundManager.PlayLevelBGM(1);
+			Assert.Equal(PLAYBACK_STATE.STOPPED, State(map));
+			Assert.True(map.released);
+			Assert.Equal(PLAYBACK_STATE.PLAYING, State(created.Last()));
+
+			SoundManager.MusicVolume = 0.25f;
+			SoundManager.SoundEffectVolume = 0.5f;
+			Assert.Equal(0.25f, RuntimeManager.GetBus("bus:/BGM").faderLevel);
+			Assert.Equal(0.5f, RuntimeManager.GetBus("bus:/SFX").faderLevel);
+			Assert.Equal(0.25f, SaveManager.GetMusicVolume());
+			Assert.Equal(0.5f, SaveManager.GetSoundEffectVolume());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		static PLAYBACK_STATE State(EventInstance instance) {
+			instance.getPlaybackState(out PLAYBACK_STATE state);
+			return state;
+		}
+
+		static bool Paused(EventInstance instance) {
+			instance.getPaused(out bool paused);
+			return paused;
+		}
+
 		[Fact]
 		public void CombatHitParticleIsPoppedFromItsPoolPlayedAndReturnedWhenDone() {
 			ParticleRetriever.CreatePools();
