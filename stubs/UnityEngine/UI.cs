@@ -13,6 +13,7 @@ namespace UnityEngine.UI {
 		public Type type { get; set; }
 	}
 	public class Text : Graphic { public string text { get; set; } = ""; }
+	public class Button : MonoBehaviour { }
 }
 
 namespace UnityEngine.EventSystems {

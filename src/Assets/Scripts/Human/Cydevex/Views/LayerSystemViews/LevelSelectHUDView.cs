@@ -1,6 +1,4 @@
 using peldador.Cydevex.LevelManagement;
-using peldador.Cydevex.Mobile;
-using peldador.Cydevex.PlayerManagement;
 using peldador.Cydevex.Views.LevelSelect;
 using peldador.tk2d;
 using peldador.Utils;

@@ -2,7 +2,6 @@ using peldador.Cydevex.GamingSocialNetwork;
 using peldador.tk2d;
 using peldador.Utils;
 using peldador.Utils.LayerSystem;
-using peldador.Utils.TimeManagement;
 using peldador.Cydevex.Controllers;
 using UnityEngine;
 
