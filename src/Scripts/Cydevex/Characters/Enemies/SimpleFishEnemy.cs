@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using peldador.Cydevex.Conditions;
 using peldador.Cydevex.GamingSocialNetwork;
 using peldador.Cydevex.Particles;
 using peldador.Cydevex.Snapshots;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using peldador.Cydevex.Conditions;
 using peldador.Cydevex.Configurations;
 using peldador.Cydevex.GamingSocialNetwork;
 using peldador.Cydevex.Particles;
-using peldador.Cydevex.Physics;
 using peldador.Cydevex.Snapshots;
 using peldador.Cydevex.Traps;
 using peldador.Cydevex.VelocityProviders;

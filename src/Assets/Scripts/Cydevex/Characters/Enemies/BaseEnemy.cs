@@ -17,6 +17,14 @@ namespace peldador.Cydevex.Characters.Enemies
 		private const float OVERLAP_TEST_Y_POSITION = 5f;
 		private const float OVERLAP_DEVIATION_TIME = 0.2f;
 
+		public const string IDLE_STATE_ID = EnemyStates.IDLE_STATE;
+		public const string PATROLLING_STATE_ID = EnemyStates.PATROLLING_STATE;
+		public const string AGGRESSIVE_STATE_ID = EnemyStates.PURSUING_STATE;
+		public const string ATTACKING_STATE_ID = EnemyStates.ATTACKING_STATE;
+		public const string STUNNED_STATE_ID = EnemyStates.STUNNED_STATE;
+		public const string DAMAGED_STATE_ID = EnemyStates.DAMAGED_STATE;
+		public const string DEAD_STATE_ID = EnemyStates.DEAD_STATE;
+
 		#endregion
 
 		#region Variables
