@@ -482,7 +482,8 @@ namespace UnityEngine {
 		internal static bool RaycastCollider(Collider c, Ray ray, float maxDistance, out RaycastHit hit) {
 			hit = default(RaycastHit);
 			Bounds b = c.bounds;
-			if (!b.IntersectRay(ray, out float distance) || distance > maxDistance) return false;
+			// As in Unity, a ray that starts inside a collider does not hit it.
+			if (b.Contains(ray.origin) || !b.IntersectRay(ray, out float distance) || distance > maxDistance) return false;
 			Vector3 point = ray.GetPoint(distance);
 			hit = new RaycastHit { collider = c, distance = distance, point = point, normal = Normal(b, point) };
 			return true;
