@@ -1,5 +1,6 @@
 // The Unity player's part: opens the first scene ("StartScene", the object holding StartScript and StartSceneScript),
-// runs the frame loop until the scene change it starts has finished (or a frame limit), and prints the log and each scene change.
+// runs the frame loop until the scene change it starts has finished (or a frame limit), and prints the log (with each
+// scene change, which the engine logs as "[scene] name").
 using System;
 using peldador.Cydevex;
 using peldador.Cydevex.Views.Loading;
@@ -11,7 +12,6 @@ public static class Program {
 
 	public static int Main() {
 		EngineLoop.Log += Console.WriteLine;
-		SceneManager.activeSceneChanged += (from, to) => Console.WriteLine("[scene change] " + from.name + " -> " + to.name);
 
 		SceneManager.SetActiveSceneName("StartScene");
 		var startScene = new GameObject("StartScene");

@@ -1,6 +1,13 @@
 using System.Collections.Generic;
+using System.Reflection;
+using peldador.Cydevex;
+using peldador.Cydevex.Cinematic;
+using peldador.Cydevex.LevelManagement;
+using peldador.Cydevex.Views.Loading;
+using peldador.Cydevex.Views.LayerSystemViews;
 using peldador.Utils.LayerSystem;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Cydevex.Tests {
@@ -109,6 +116,121 @@ namespace Cydevex.Tests {
 			Assert.Equal(view.transform.position, slide.transform.position);
 			Tap(CENTER);
 			Assert.Equal(new[] { "PopupButton down", "PopupButton up" }, mClicks);
+		}
+
+		// Sets a serialized field, as the scene file would.
+		static T Serialized<T>(T component, string field, object value) where T : Component {
+			for (System.Type type = component.GetType(); type != null; type = type.BaseType) {
+				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (info != null) { info.SetValue(component, value); return component; }
+			}
+			throw new System.ArgumentException(field);
+		}
+
+		static GameObject Text(Transform parent, string name, string text) {
+			var go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			go.AddComponent<tk2dTextMesh>().text = text;
+			return go;
+		}
+
+		// The "Cinematics" scene: the controller with its takes and texts, and the animation bridge of the timeline.
+		static CinematicAnimationBridge CinematicScene() {
+			var root = new GameObject("Cinematic");
+			root.SetActive(false);
+			root.AddComponent<Camera>();
+			CinematicController controller = root.AddComponent<CinematicController>();
+			Serialized(controller, "_cinematicIntro", Text(root.transform, "Intro", ""));
+			Serialized(controller, "_cinematicFinal", Text(root.transform, "Final", ""));
+			Serialized(controller, "_subtitlesObj", Text(root.transform, "Subtitles", "A subtitle line about this long"));
+			Serialized(controller, "_touchToSkipObj", Text(root.transform, "TouchToSkip", "Touch to skip"));
+			Serialized(controller, "_pressAnyBtnToSkipObj", Text(root.transform, "PressAnyButtonToSkip", "Press any button to skip"));
+			CinematicAnimationBridge bridge = Serialized(root.transform.Find("Intro").gameObject.AddComponent<CinematicAnimationBridge>(), "_cinematicController", controller);
+			root.SetActive(true);
+			return bridge;
+		}
+
+		[Fact]
+		public void CinematicShowsItsSubtitlesAndTheSecondPressSkipsToTheMainMenu() {
+			CinematicAnimationBridge bridge = null;
+			SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Cinematics") bridge = CinematicScene(); };
+			StartTests.Boot();
+			Assert.True(StartTests.RunUntilLoaded("Cinematics"));
+
+			bridge.SendMessage("ActivateText", CinematicController.eSubtitles.Take01);
+			EngineLoop.RunSeconds(0.6f);
+			tk2dTextMesh subtitles = GameObject.Find("Subtitles").GetComponent<tk2dTextMesh>();
+			Assert.Equal("[Intro cinematic, take 1]", subtitles.text);
+			Assert.Equal(1f, subtitles.color.a);
+
+			Tap(CENTER);
+			Assert.False(SaveManager.GetHasAlreadySeenIntroCinematic());
+			Tap(CENTER);
+			Assert.True(SaveManager.GetHasAlreadySeenIntroCinematic());
+			Assert.True(StartTests.RunUntilLoaded("MainMenu"));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TitleScreenTouchSignsInAndLoadsTheLevelSelect() {
+			SaveManager.SetHasAlreadySeenIntroCinematic();
+			SceneManager.sceneLoaded += (scene, mode) => {
+				if (scene.name != "MainMenu") return;
+				var title = new GameObject("Title");
+				title.SetActive(false);
+				title.AddComponent<Camera>();
+				TouchToPlay touchToPlay = title.AddComponent<TouchToPlay>();
+				Serialized(touchToPlay, "_touchToPlayObj", Text(title.transform, "TouchToPlay", "Touch to play"));
+				Serialized(touchToPlay, "_pressAnyBtnToPlayObj", Text(title.transform, "PressAnyButtonToPlay", "Press any button to play"));
+				title.SetActive(true);
+			};
+			StartTests.Boot();
+			Assert.True(StartTests.RunUntilLoaded("MainMenu"));
+			EngineLoop.Step();
+			Assert.True(Social.localUser.authenticated);
+
+			Tap(CENTER);
+			Assert.True(StartTests.RunUntilLoaded(LevelNameManager.GetLevelSelectSceneName(1)));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void LoadWithAliasShowsTheWhiteLoadingViewUntilTheSceneIsLoaded() {
+			StartTests.Boot();
+			Assert.True(StartTests.RunUntilLoaded("Cinematics"));
+			LoadingManager.Checkpoint = 2;
+
+			LoadingManagerAdditions.LoadLevelSelectWithAlias(WhiteLoadingView.ALIAS);
+			WhiteLoadingView white = Object.FindObjectOfType<WhiteLoadingView>();
+			Assert.Equal(999f, white.GetComponent<Camera>().depth);
+			Assert.True(EngineLoop.RunUntil(() => !white.gameObject.activeSelf, 600));
+			Assert.Equal(LevelNameManager.GetLevelSelectSceneName(1), SceneManager.GetActiveScene().name);
+			Assert.Null(LoadingManager.Checkpoint);
+		}
+
+		[Fact]
+		public void ViewOnTopGetsItsDataPackAndGivesTheInputBackWhenItClosesItself() {
+			StartTests.Boot();
+			Assert.True(StartTests.RunUntilLoaded("Cinematics"));
+			View("Map", out _);
+			var intro = new GameObject("LevelIntroView");
+			intro.SetActive(false);
+			intro.AddComponent<Camera>();
+			LevelIntroView view = intro.AddComponent<LevelIntroView>();
+			Serialized(view, "_levelNameTextMesh", Text(intro.transform, "LevelName", "Level 00").GetComponent<tk2dTextMesh>());
+			Serialized(view, "_chapterNameTextMesh", Text(intro.transform, "ChapterName", "[Chapter 0]").GetComponent<tk2dTextMesh>());
+			EngineLoop.Step();
+
+			LayerManager.Instance.AddLayerOnTop(intro, true, new LevelIdentification(2, 3));
+			Assert.Equal("Level 3", intro.transform.Find("LevelName").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal("[Chapter 2]", intro.transform.Find("ChapterName").GetComponent<tk2dTextMesh>().text);
+			Tap(CENTER);
+			Assert.Empty(mClicks);
+
+			EngineLoop.RunSeconds(1.6f);
+			Tap(CENTER);
+			Assert.Equal(new[] { "MapButton down", "MapButton up" }, mClicks);
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
 }
