@@ -31,11 +31,10 @@ namespace Cydevex.Tests {
 			return view;
 		}
 
-		static void Tap(Vector3 screenPosition, Vector3? releasePosition = null) {
+		static void Tap(Vector3 screenPosition) {
 			Input.mousePosition = screenPosition;
 			Input.SetMouseButton(0, true);
 			EngineLoop.Step();
-			Input.mousePosition = releasePosition ?? screenPosition;
 			Input.SetMouseButton(0, false);
 			EngineLoop.Step();
 		}
