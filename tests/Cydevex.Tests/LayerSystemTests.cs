@@ -96,6 +96,43 @@ namespace Cydevex.Tests {
 		}
 
 		[Fact]
+		public void DraggingAScrollingAreaScrollsItAndCancelsTheButtonUnderTheFinger() {
+			DynamicInputReceivable view = View("List", out GameObject button);
+			var content = new GameObject("Content");
+			content.SetActive(false);
+			content.transform.SetParent(view.transform, false);
+			content.transform.localPosition = new Vector3(0, 0, 10);
+			button.transform.SetParent(content.transform, false);
+			button.transform.localPosition = Vector3.zero;
+			for (int i = 0; i < 4; i++) {
+				var row = new GameObject("Row" + i);
+				row.AddComponent<MeshRenderer>();
+				row.transform.SetParent(content.transform, false);
+				row.transform.localPosition = new Vector3(0, -300 * i, 0);
+				row.transform.localScale = new Vector3(400, 200, 1);
+			}
+			ScrollingArea area = content.AddComponent<ScrollingArea>();
+			foreach (var corner in new[] { ("ScrollAreaTopRight", new Vector3(200, 100, 0)), ("ScrollAreaBottomLeft", new Vector3(-200, -300, 0)) }) {
+				var go = new GameObject(corner.Item1);
+				go.transform.SetParent(view.transform, false);
+				go.transform.localPosition = corner.Item2;
+				Serialized(area, corner.Item1, go);
+			}
+			content.SetActive(true);
+			EngineLoop.Step();
+
+			Input.mousePosition = CENTER;
+			Input.SetMouseButton(0, true);
+			EngineLoop.Step();
+			Input.mousePosition = CENTER + new Vector3(0, 200, 0);
+			EngineLoop.Step();
+			Assert.Equal(200f, content.transform.localPosition.y, 1);
+			Input.SetMouseButton(0, false);
+			EngineLoop.Step();
+			Assert.Equal(new[] { "ListButton down" }, mClicks);
+		}
+
+		[Fact]
 		public void EnterEffectSlidesTheViewInAndHoldsInputUntilItEnds() {
 			DynamicInputReceivable view = View("Popup", out GameObject button);
 			view.gameObject.SetActive(false);

@@ -15,6 +15,7 @@ namespace peldador.Utils.LayerSystem
 
         private Dictionary<string, ButtonAction> mButtonActions = new Dictionary<string, ButtonAction>();
         private Dictionary<int, GameObject> mPressedButtons = new Dictionary<int, GameObject>();
+        private Dictionary<int, BaseScrollingArea> mScrollingAreas = new Dictionary<int, BaseScrollingArea>();
 
         private void Start()
         {
@@ -56,36 +57,60 @@ namespace peldador.Utils.LayerSystem
         {
             GameObject pressedButton;
             mPressedButtons.TryGetValue(fingerId, out pressedButton);
+            BaseScrollingArea scrollingArea;
+            mScrollingAreas.TryGetValue(fingerId, out scrollingArea);
 
             if (touchPhase == InputManager.TouchPhases.Began)
             {
-                GameObject button = this.GetButtonAt(screenPosition);
+                RaycastHit scrollingAreaHit;
+                GameObject button = this.GetButtonAt(screenPosition, out scrollingAreaHit);
 
-                if (button == null)
+                if (scrollingAreaHit.collider != null)
                 {
-                    return false;
+                    scrollingArea = scrollingAreaHit.collider.GetComponent<BaseScrollingArea>();
+                    mScrollingAreas[fingerId] = scrollingArea;
+                    scrollingArea.OnTouchBegan(screenPosition, scrollingAreaHit.point, button != null);
                 }
 
-                mPressedButtons[fingerId] = button;
-                SetTouchEffects(button, true);
-                InvokeButtonAction(button.name, touchPhase, button);
+                if (button != null)
+                {
+                    mPressedButtons[fingerId] = button;
+                    SetTouchEffects(button, true);
+                    InvokeButtonAction(button.name, touchPhase, button);
+                }
 
-                return true;
+                return button != null || scrollingArea != null;
             }
 
-            if (pressedButton == null)
+            if (pressedButton == null && scrollingArea == null)
             {
                 return false;
             }
 
-            if (touchPhase == InputManager.TouchPhases.Ended || touchPhase == InputManager.TouchPhases.Canceled)
+            if (touchPhase == InputManager.TouchPhases.Moved && scrollingArea != null && scrollingArea.OnTouchMoved(screenPosition) && pressedButton != null)
             {
                 mPressedButtons.Remove(fingerId);
                 SetTouchEffects(pressedButton, false);
+            }
 
-                if (touchPhase == InputManager.TouchPhases.Ended && this.GetButtonAt(screenPosition) == pressedButton)
+            if (touchPhase == InputManager.TouchPhases.Ended || touchPhase == InputManager.TouchPhases.Canceled)
+            {
+                if (scrollingArea != null)
                 {
-                    InvokeButtonAction(pressedButton.name, touchPhase, pressedButton);
+                    mScrollingAreas.Remove(fingerId);
+                    scrollingArea.OnTouchEnded(screenPosition);
+                }
+
+                if (pressedButton != null)
+                {
+                    mPressedButtons.Remove(fingerId);
+                    SetTouchEffects(pressedButton, false);
+
+                    RaycastHit scrollingAreaHit;
+                    if (touchPhase == InputManager.TouchPhases.Ended && this.GetButtonAt(screenPosition, out scrollingAreaHit) == pressedButton)
+                    {
+                        InvokeButtonAction(pressedButton.name, touchPhase, pressedButton);
+                    }
                 }
             }
 
@@ -126,22 +151,34 @@ namespace peldador.Utils.LayerSystem
             }
         }
 
-        private GameObject GetButtonAt(Vector3 screenPosition)
+        private GameObject GetButtonAt(Vector3 screenPosition, out RaycastHit scrollingAreaHit)
         {
             Camera camera = this.GetComponent<Camera>() ?? Camera.main;
+            GameObject button = null;
+            scrollingAreaHit = default(RaycastHit);
 
             foreach (RaycastHit hit in Physics.RaycastAll(camera.ScreenPointToRay(screenPosition)))
             {
-                for (Transform hitTransform = hit.collider.transform; hitTransform != null && hitTransform.IsChildOf(this.transform); hitTransform = hitTransform.parent)
+                if (!hit.collider.transform.IsChildOf(this.transform))
+                {
+                    continue;
+                }
+
+                if (scrollingAreaHit.collider == null && hit.collider.GetComponent<BaseScrollingArea>() != null)
+                {
+                    scrollingAreaHit = hit;
+                }
+
+                for (Transform hitTransform = hit.collider.transform; button == null && hitTransform != this.transform; hitTransform = hitTransform.parent)
                 {
                     if (GetInputStateOnComponent(hitTransform.name))
                     {
-                        return hitTransform.gameObject;
+                        button = hitTransform.gameObject;
                     }
                 }
             }
 
-            return null;
+            return button;
         }
 
         private static void SetTouchEffects(GameObject button, bool began)
