@@ -1,0 +1,102 @@
+using System.Reflection;
+using peldador.Cydevex;
+using peldador.Cydevex.LevelManagement;
+using peldador.Cydevex.Views.LayerSystemViews;
+using peldador.Cydevex.Views.LevelSelect;
+using peldador.Cydevex.Views.Loading;
+using peldador.Utils.Pause;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Cydevex.Tests {
+	public class LevelSelectTests : EngineTest {
+		static readonly Vector3 CENTER = new Vector3(960, 540, 0);
+
+		static T Serialized<T>(T component, string field, object value) where T : Component {
+			for (System.Type type = component.GetType(); type != null; type = type.BaseType) {
+				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
+				if (info != null) { info.SetValue(component, value); return component; }
+			}
+			throw new System.ArgumentException(field);
+		}
+
+		static GameObject Child(GameObject parent, string name, float x, params System.Type[] components) {
+			var go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			go.transform.localPosition = new Vector3(x, 0, 10);
+			foreach (System.Type type in components) go.AddComponent(type);
+			return go;
+		}
+
+		static void Tap(Vector3 screenPosition) {
+			Input.mousePosition = screenPosition;
+			Input.SetMouseButton(0, true);
+			EngineLoop.Step();
+			Input.SetMouseButton(0, false);
+			EngineLoop.Step();
+		}
+
+		// The "LevelSelect_1" scene: the view's camera with its limits, the map under the fake camera mover with
+		// two level shortcuts, the path of dots between them, their totems and the whale.
+		static void LevelSelectScene() {
+			var root = new GameObject("LevelSelect");
+			root.SetActive(false);
+			root.AddComponent<Camera>().orthographicSize = 540;
+			root.AddComponent<BoxCollider>().size = new Vector3(1920, 1080, 1);
+			root.AddComponent<PausableBehaviour>();
+			LevelSelectView view = root.AddComponent<LevelSelectView>();
+			GameObject map = Child(root, "FakeCameraMover", 0);
+			for (int i = 1; i <= 2; i++) {
+				GameObject shortcut = Child(map, "LevelShortcut_" + i, i * 400 - 600, typeof(PausableBehaviour), typeof(BoxCollider));
+				shortcut.GetComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+				Serialized(shortcut.AddComponent<LevelShortcut>(), "_levelIndex", i);
+				Child(shortcut, "Sprite", 0, typeof(SpriteRenderer));
+				GameObject totem = Child(map, "TotemIcon_" + i, i * 400 - 600);
+				Child(totem, "Animator", 0, typeof(Animator));
+				Serialized(totem.AddComponent<TotemIcon>(), "_levelIndex", i);
+			}
+			GameObject path = Child(map, "1_2", 0, typeof(PausableBehaviour));
+			Child(path, "Dot1", -100, typeof(PathDot));
+			Child(path, "Dot2", 100, typeof(PathDot));
+			Serialized(Serialized(path.AddComponent<Path>(), "_originLevelIndex", 1), "_destinationLevelIndex", 2);
+			GameObject whale = Child(map, "Whale", 0);
+			Child(whale, "Animator", 0, typeof(Animator), typeof(WhaleAnimationBridge));
+			Serialized(view, "_whale", whale.AddComponent<Whale>());
+			Serialized(view, "_fakeCameraMover", map);
+			Serialized(view, "_worldNumber", 1);
+			root.SetActive(true);
+		}
+
+		static void BootIntoLevelSelect() {
+			SaveManager.SetHasAlreadySeenIntroCinematic();
+			StartTests.Boot();
+			Assert.True(StartTests.RunUntilLoaded("MainMenu"));
+			SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "LevelSelect_1") LevelSelectScene(); };
+			LoadingManagerAdditions.LoadLevelSelect();
+			Assert.True(StartTests.RunUntilLoaded("LevelSelect_1"));
+		}
+
+		[Fact]
+		public void PendingUnlockShowsThePathAndLevelThenTheWhaleSwimsThereAndPlayOpensIt() {
+			SaveManager.SetIsLevelBeaten(new LevelIdentification(1, 1), true);
+			LevelUnlockManager.UnlockLevel(new LevelIdentification(1, 2));
+			SaveManager.SetDisplayedDialogForLevelSelect(1, true);
+			BootIntoLevelSelect();
+			Whale whale = Object.FindObjectOfType<Whale>();
+			GameObject shortcut2 = GameObject.Find("LevelSelect").transform.Find("FakeCameraMover/LevelShortcut_2").gameObject;
+			Assert.False(shortcut2.activeSelf);
+
+			Assert.True(EngineLoop.RunUntil(() => whale.IsTravelling, 600));
+			whale.GetComponentInChildren<WhaleAnimationBridge>().OnShouldBeginMoving();
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<LevelSelectHUDView>() != null, 600));
+			Assert.True(shortcut2.activeSelf);
+			Assert.Equal(2, whale.CurrentLevelIndex);
+			Assert.False(SaveManager.IsLevelUnlockAnimationPending(new LevelIdentification(1, 2)));
+
+			Tap(CENTER + new Vector3(0, -430, 0));
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "1_2", 600));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+	}
+}
