@@ -225,7 +225,7 @@ namespace UnityEngine.SceneManagement {
 		public static event Action<Scene, Scene> activeSceneChanged;
 
 		internal static int BuildIndexOf(string name) { return BuildScenes.IndexOf(name); }
-		internal static void ResetState() { sActiveScene = "StartScene"; sPending.Clear(); }
+		internal static void ResetState() { sActiveScene = "StartScene"; sPending.Clear(); sceneLoaded = null; }
 		public static int sceneCount { get { return 1; } }
 		public static int sceneCountInBuildSettings { get { return BuildScenes.Count; } }
 		public static Scene GetActiveScene() { return new Scene(sActiveScene); }

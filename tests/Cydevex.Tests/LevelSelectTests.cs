@@ -37,6 +37,17 @@ namespace Cydevex.Tests {
 			EngineLoop.Step();
 		}
 
+		static void Press(int action) {
+			Rewired.ReInput.players.GetPlayer(0).SetButton(action, true);
+			EngineLoop.Step();
+			Rewired.ReInput.players.GetPlayer(0).SetButton(action, false);
+			EngineLoop.Step();
+		}
+
+		static string Text(Component view, string path) {
+			return view.transform.Find(path).GetComponent<tk2dTextMesh>().text;
+		}
+
 		// The "LevelSelect_1" scene: the view's camera with its limits, the map under the fake camera mover with
 		// two level shortcuts, the path of dots between them, their totems and the whale.
 		static void LevelSelectScene() {
@@ -96,6 +107,53 @@ namespace Cydevex.Tests {
 
 			Tap(CENTER + new Vector3(0, -430, 0));
 			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "1_2", 600));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+	
+		[Fact]
+		public void HudAdvancesToTheNextCampaignOnlyOnceItsLastLevelIsBeaten() {
+			SaveManager.SetIsLevelBeaten(new LevelIdentification(1, 1), true);
+			SaveManager.SetIsLevelUnlocked(new LevelIdentification(1, 2), true);
+			SaveManager.SetDisplayedDialogForLevelSelect(1, true);
+			BootIntoLevelSelect();
+			EngineLoop.Step();
+			LevelSelectHUDView hud = Object.FindObjectOfType<LevelSelectHUDView>();
+			Assert.Equal("[Campaign 1] - Level 1", Text(hud, "CampaignName"));
+			Assert.False(hud.transform.Find("AdvanceButton").gameObject.activeSelf);
+			Press(RewiredConsts.Action.TAB_NEXT);
+			EngineLoop.Run(60);
+			Assert.Equal("LevelSelect_1", SceneManager.GetActiveScene().name);
+
+			SaveManager.SetIsLevelBeaten(new LevelIdentification(1, 2), true);
+			Press(RewiredConsts.Action.RIGHT);
+			Assert.Equal("[Campaign 1] - Level 2", Text(hud, "CampaignName"));
+			Assert.True(hud.transform.Find("AdvanceButton").gameObject.activeSelf);
+			Tap(CENTER + new Vector3(800, 0, 0));
+			Assert.True(StartTests.RunUntilLoaded("LevelSelect_2"));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void WhaleDialogTypesItsLinesAPressCompletesThemAndTheLastClosesItForTheHud() {
+			BootIntoLevelSelect();
+			WhaleDialogView dialog = Object.FindObjectOfType<WhaleDialogView>();
+			Assert.True(EngineLoop.RunUntil(() => Text(dialog, "Background/Text").Length > 3, 600));
+			Assert.StartsWith(Text(dialog, "Background/Text"), "[Whale, chapter 1, line 1]");
+			Assert.NotEqual("[Whale, chapter 1, line 1]", Text(dialog, "Background/Text"));
+
+			Tap(CENTER);
+			Assert.Equal("[Whale, chapter 1, line 1]", Text(dialog, "Background/Text"));
+			Assert.Equal("Next", Text(dialog, "Button/Label"));
+			Tap(new Vector3(1760, 90, 0));
+			Assert.True(EngineLoop.RunUntil(() => Text(dialog, "Button/Label") == "Next" && dialog.transform.Find("Button").gameObject.activeSelf, 600));
+			Assert.Equal("[Whale, chapter 1, line 2]", Text(dialog, "Background/Text"));
+			Tap(new Vector3(1760, 90, 0));
+			Tap(CENTER);
+			Assert.Equal("OK", Text(dialog, "Button/Label"));
+			Tap(new Vector3(1760, 90, 0));
+			Assert.True(EngineLoop.RunUntil(() => !dialog.gameObject.activeSelf, 600));
+			Assert.NotNull(Object.FindObjectOfType<LevelSelectHUDView>());
+			Assert.True(SaveManager.DisplayedDialogForLevelSelect(1));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}

@@ -19,12 +19,12 @@ namespace peldador.Utils.LayerSystem
 
         private void Start()
         {
-            this.OnStart();
-
             if (!LayerManager.Instance.IsRegistered(this))
             {
                 LayerManager.Instance.RegisterInputReceivableOnTop(this, false, false);
             }
+
+            this.OnStart();
         }
 
         public virtual void OnStart()
