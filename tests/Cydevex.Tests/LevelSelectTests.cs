@@ -2,6 +2,7 @@ using System.Reflection;
 using peldador.Cydevex;
 using peldador.Cydevex.LevelManagement;
 using peldador.Cydevex.Views.LayerSystemViews;
+using peldador.Cydevex.Views.LayerSystemViews.Credits;
 using peldador.Cydevex.Views.LevelSelect;
 using peldador.Cydevex.Views.Loading;
 using peldador.Utils.Pause;
@@ -154,6 +155,90 @@ namespace Cydevex.Tests {
 			Assert.True(EngineLoop.RunUntil(() => !dialog.gameObject.activeSelf, 600));
 			Assert.NotNull(Object.FindObjectOfType<LevelSelectHUDView>());
 			Assert.True(SaveManager.DisplayedDialogForLevelSelect(1));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+	
+		[Fact]
+		public void SettingsSliderSetsAndSavesTheMusicVolumeAndTheControlButtonCyclesTheJoystickType() {
+			SaveManager.SetDisplayedDialogForLevelSelect(1, true);
+			BootIntoLevelSelect();
+			EngineLoop.Step();
+			Tap(new Vector3(1760, 970, 0));
+			EngineLoop.RunSeconds(1f);
+			SettingsView settings = Object.FindObjectOfType<SettingsView>();
+			Assert.Equal(TouchMovementControllerTypes.Fixed, SaveManager.GetCurrentTouchMovementControllerType());
+			Assert.Equal("SettingsControl01", settings.transform.Find("Right/ControlButton").GetComponent<tk2dSprite>().spriteName);
+
+			Input.mousePosition = new Vector3(1060, 590, 0);
+			Input.SetMouseButton(0, true);
+			EngineLoop.Step();
+			Assert.Equal(0.75f, SoundManager.MusicVolume, 3);
+			Input.mousePosition = new Vector3(700, 590, 0);
+			EngineLoop.Step();
+			Input.SetMouseButton(0, false);
+			EngineLoop.Step();
+			Assert.Equal(0f, SaveManager.GetMusicVolume());
+			Assert.Equal(8, settings.transform.Find("MusicSprite").GetComponent<tk2dSprite>().spriteId);
+
+			Tap(new Vector3(1560, 540, 0));
+			Assert.Equal(TouchMovementControllerTypes.Free, SaveManager.GetCurrentTouchMovementControllerType());
+			Assert.Equal("SettingsControl012", settings.transform.Find("Right/ControlButton").GetComponent<tk2dSprite>().spriteName);
+			Tap(new Vector3(1560, 540, 0));
+			Assert.Equal(TouchMovementControllerTypes.Fixed, SaveManager.GetCurrentTouchMovementControllerType());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void PauseViewPausesResumesAndQuitsToTheLevelSelectOfThePlayedCampaign() {
+			StartTests.Boot();
+			Assert.True(StartTests.RunUntilLoaded("Cinematics"));
+			LoadingManager.LoadAnotherScene("2_3");
+			Assert.True(StartTests.RunUntilLoaded("2_3"));
+			var pauses = new System.Collections.Generic.List<bool>();
+			PhysicsPauseManager.Instance.PauseStateChanged += pauses.Add;
+
+			// As ControllerHUD.OnPauseClick opens it.
+			GameObject pause = peldador.Cydevex.ViewLoader.Instance.LoadView(peldador.Cydevex.Views.ViewsNames.PauseView);
+			peldador.Utils.LayerSystem.LayerManager.Instance.AddLayerOnTop(pause, true, null, false, false, 1);
+			EngineLoop.RunSeconds(1f);
+			Tap(new Vector3(560, 240, 0));
+			EngineLoop.RunSeconds(1f);
+			Assert.Equal(new[] { true, false }, pauses);
+
+			peldador.Utils.LayerSystem.LayerManager.Instance.AddLayerOnTop(pause, true, null, false, false, 1);
+			EngineLoop.RunSeconds(1f);
+			Tap(new Vector3(1360, 240, 0));
+			Assert.True(StartTests.RunUntilLoaded("LevelSelect_2"));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void CreditsShowTheSkipButtonWhenTheyEndAndSkippingLoadsTheLevelSelect() {
+			StartTests.Boot();
+			Assert.True(StartTests.RunUntilLoaded("Cinematics"));
+			GameObject skip = null;
+			SceneManager.sceneLoaded += (scene, mode) => {
+				if (scene.name != "Credits") return;
+				var root = new GameObject("Credits");
+				root.SetActive(false);
+				root.AddComponent<Camera>().orthographicSize = 540;
+				GameObject touchArea = Child(root, "TouchArea", 0, typeof(BoxCollider));
+				touchArea.GetComponent<BoxCollider>().size = new Vector3(1920, 1080, 1);
+				touchArea.transform.localPosition = new Vector3(0, 0, 50);
+				skip = Child(root, "SkipButton", 800, typeof(BoxCollider));
+				skip.GetComponent<BoxCollider>().size = new Vector3(200, 100, 1);
+				Child(root, "Animation", 0, typeof(CreditsAnimationBridge));
+				Serialized(Serialized(root.AddComponent<CreditsView>(), "_touchArea", touchArea), "_skipButton", skip);
+				root.SetActive(true);
+			};
+			LoadingManager.LoadAnotherScene("Credits");
+			Assert.True(StartTests.RunUntilLoaded("Credits"));
+			Assert.False(skip.activeSelf);
+
+			Object.FindObjectOfType<CreditsAnimationBridge>().OnCreditsEnded();
+			Assert.True(skip.activeSelf);
+			Tap(new Vector3(1760, 540, 0));
+			Assert.True(StartTests.RunUntilLoaded("LevelSelect_1"));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
