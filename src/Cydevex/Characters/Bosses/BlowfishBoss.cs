@@ -8,8 +8,6 @@ using peldador.Utils;
 using peldador.Utils.Pause;
 using System;
 using peldador.Cydevex.Particles;
-using peldador.Logging;
-using peldador.Cydevex.GameState;
 using peldador.Cydevex.Objects;
 using peldador.Cydevex.GamingSocialNetwork;
 using peldador.Cydevex.CameraManagement;
@@ -437,7 +435,7 @@ namespace peldador.Cydevex.Characters.Bosses {
             Vector3 finalDistanceVector = (mClampedChargeFinalPosition - Position).RemoveY();
             Vector3 normalizedDirection = finalDistanceVector.NormalizedIgnoringY();
             float distance = finalDistanceVector.magnitude;
-            var time = Physics.SimulatedPhysicsHelper.CalculateUniformTime(distance, ChargedAttackConfiguration.ChargeSpeedMovement);
+            var time = SimulatedPhysicsHelper.CalculateUniformTime(distance, ChargedAttackConfiguration.ChargeSpeedMovement);
             SetChargeModeCollision(true);
             var customCurveTimeBasedVelocityProvider = new CustomCurveTimeBasedVelocityProvider(_chargeCurve, time, Position, mClampedChargeFinalPosition, ChargedAttackConfiguration.PercentualDistanceToPlayFinalAnimation);
             customCurveTimeBasedVelocityProvider.KeyTimeArrived += OnKeyTimeArrived;

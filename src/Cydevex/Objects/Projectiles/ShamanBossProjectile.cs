@@ -1,21 +1,13 @@
 using System;
 using peldador.Cydevex.CameraManagement;
-using peldador.Cydevex.WeatherManagement;
 using UnityEngine;
 using peldador.Cydevex;
 using peldador.Cydevex.AreaManagement;
 using peldador.Cydevex.Characters;
-using peldador.Data;
-using peldador.Cydevex.Hud;
-using peldador.Cydevex.Hud.HudBars.EnergyBars;
-using peldador.Cydevex.Hud.HudBars.PointBars;
-using peldador.Cydevex.Messaging;
-using peldador.Cydevex.Messaging.Messages;
 using peldador.Cydevex.Particles;
 using peldador.Cydevex.Snapshots;
 using peldador.Cydevex.Weapons;
 using peldador.Utils;
-using peldador.Utils.ActionOnDistance;
 using peldador.Utils.Animations;
 using Random = UnityEngine.Random;
 

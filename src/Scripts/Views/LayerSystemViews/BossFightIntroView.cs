@@ -1,4 +1,3 @@
-using System.Ext;
 using UnityEngine;
 using peldador.tk2d;
 using peldador.Utils;

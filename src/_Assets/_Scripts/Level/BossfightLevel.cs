@@ -6,6 +6,7 @@ using peldador.Cydevex.Characters;
 using peldador.Cydevex.Characters.Bosses;
 using peldador.Cydevex.Views;
 using peldador.Utils;
+using LayerSystemViews = peldador.Cydevex.Views.LayerSystemViews;
 
 namespace peldador.Cydevex.LevelManagement
 {
@@ -119,13 +120,13 @@ namespace peldador.Cydevex.LevelManagement
 			bossFightIntroView.Closed += OnBossFightIntroViewClosed;
 
 			peldador.Utils.LayerSystem.LayerManager.Instance.AddLayerOnTop (bossFightIntroView.gameObject, false,
-				viewDatapack: bossFightIntroViewDatapack);
+				dataPack: bossFightIntroViewDatapack);
 
 			_boss.PlaySecondPresentation ();
 
 			// Animate camera to get more far.
 			CameraOrtographicSizeAnimation cameraOrtographicSizeAnimation = 
-				new CameraOrtographicSizeAnimation (new float[] { CAMERA_ZOOM_OUT_TIME }, new ValueType[] { GetCameraOrthoSize() }, 400f);
+				new CameraOrtographicSizeAnimation (new float[] { CAMERA_ZOOM_OUT_TIME }, new ValueType[] { GetCameraOrthoSize() }, 400f, false);
 
 			cameraOrtographicSizeAnimation.AnimationEnded += OnZoomOutAnimationEnded;
 

@@ -113,7 +113,7 @@ namespace peldador.Cydevex.Characters.Bosses
                     {
                         AngleTravelPayload payload = mAngleTravelPayloads[projectile];
                         float normalizedAngle = payload.StartingAngleInRadians - mAngleSliceInRadians * space;
-                        Vector3 direction = VectorExtensions.Build3DDirection(normalizedAngle);
+                        Vector3 direction = peldador.Cydevex.VectorExtensions.Build3DDirection(normalizedAngle);
                         projectile.transform.localPosition = direction * mExplosiveOrbAttackConfiguration.BarrelRadius;
                     }
                     if (mCurrentTime >= mExplosiveOrbAttackConfiguration.TimeToRotateAQuadrant)
@@ -234,7 +234,7 @@ namespace peldador.Cydevex.Characters.Bosses
                     ProjectileCreated(projectile);
                 }
                 mProjectiles.Add(projectile);
-                Vector3 direction = VectorExtensions.Build3DDirection(currentAngleInRadians);
+                Vector3 direction = peldador.Cydevex.VectorExtensions.Build3DDirection(currentAngleInRadians);
                 mDirections[projectile] = direction;
                 mCurrentAnglesInRadians[projectile] = currentAngleInRadians;
                 currentAngleInRadians += mAngleSliceInRadians;

@@ -113,9 +113,9 @@ namespace peldador.Cydevex.Characters.Bosses.AnimationBridges
             this.mBlowfishBoss.SendMessage("OnPiecesExploded");
         }
 
-        public void OnPieceMicroExplosion()
+        public void OnPieceMicroExplosion(int index)
         {
-            this.mBlowfishBoss.SendMessage("OnPieceMicroExplosion");
+            this.mBlowfishBoss.SendMessage("OnPieceMicroExplosion", index);
         }
 
         public void OnPreExplosion1()

@@ -5,22 +5,17 @@ using Rewired;
 using peldador.Cydevex.CameraManagement;
 using peldador.Cydevex.Configurations;
 using peldador.Cydevex.GamingSocialNetwork;
-using peldador.Cydevex.Input;
-using peldador.Cydevex.KnockbackProviders;
 using peldador.Cydevex.Projectiles;
 using peldador.Cydevex.VelocityProviders;
-using peldador.Cydevex.Utils;
 using peldador.Cydevex.Weapons;
 using peldador.Cydevex.Characters;
 using peldador.Cydevex.Particles;
-using peldador.Cydevex.Stages;
 using peldador.Cydevex.Traps;
 using peldador.Cydevex.Sorting;
 using peldador.Cydevex.AreaManagement;
 using peldador.Utils;
 using peldador.Utils.Pause;
 using peldador.Utils.Animations;
-using peldador.Utils.Highlightables;
 using peldador.Utils.Probability;
 
 namespace peldador.Cydevex.Characters.Bosses

@@ -1,0 +1,10 @@
+namespace peldador.Cydevex.Configurations
+{
+    public enum BlowfishBossAttackType
+    {
+        Melee,
+        Area,
+        Charge,
+        Ranged
+    }
+}

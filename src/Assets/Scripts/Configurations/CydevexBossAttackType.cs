@@ -1,0 +1,10 @@
+namespace peldador.Cydevex.Configurations
+{
+    public enum CydevexBossAttackType
+    {
+        DeathRay,
+        ExplosiveOrbs,
+        PingPong,
+        TrapManagement
+    }
+}

@@ -1,0 +1,8 @@
+namespace peldador.Cydevex.Configurations
+{
+    public enum ShamanBossAttackType
+    {
+        Ranged,
+        AreaRanged
+    }
+}
