@@ -442,8 +442,9 @@ namespace UnityEngine {
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
 		public Vector3 relativeVelocity { get; set; }
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		/// As Unity: the rigidbody's object when the collider has one, else the collider's.
+		public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : null; } }
+		public Transform transform { get { return gameObject != null ? gameObject.transform : null; } }
 		public int contactCount { get { return contacts.Length; } }
 		public ContactPoint GetContact(int index) { return contacts[index]; }
 	}
