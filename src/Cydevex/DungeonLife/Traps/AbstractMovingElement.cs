@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using peldador.Cydevex.Objects.Switch;
+using static peldador.Cydevex.Objects.Switch;
 using peldador.Cydevex.Snapshots;
 using peldador.Utils;
 using UnityEngine;

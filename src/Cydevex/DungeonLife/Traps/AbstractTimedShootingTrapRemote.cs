@@ -1,5 +1,5 @@
 using peldador.Cydevex.Snapshots;
-using peldador.Cydevex.Objects.Switch;
+using static peldador.Cydevex.Objects.Switch;
 
 using UnityEngine;
 

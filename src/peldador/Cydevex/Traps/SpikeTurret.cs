@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using peldador.Cydevex.AreaManagement;
 using peldador.Cydevex.Particles;
-using peldador.Cydevex.Props.Destructible;
 using UnityEngine;
 using peldador.Utils;
 

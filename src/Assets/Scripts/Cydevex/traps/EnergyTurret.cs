@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using peldador.Cydevex.Characters.Bosses;
 using peldador.Cydevex.Configurations;
 using peldador.Cydevex.Effects;
-using peldador.Cydevex.Enums;
-using peldador.Cydevex.Ftue;
-using peldador.Cydevex.Objects.Switch;
+using static peldador.Cydevex.Objects.Switch;
 using peldador.Cydevex.Particles;
 using peldador.Cydevex.Projectiles;
 using peldador.Cydevex.Snapshots;
@@ -131,7 +129,7 @@ namespace peldador.Cydevex.Traps
             if(projectile != mCurrentlyStoppedOrb)
             {
                 var reflectionDirection = (GetOrbLaunchPosition() - projectile.transform.position).NormalizedIgnoringY();
-                projectile.Reflect(reflectionDirection, collider);
+                projectile.Reflect(reflectionDirection, collider, false);
             }
         }
 

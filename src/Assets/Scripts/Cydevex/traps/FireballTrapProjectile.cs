@@ -1,4 +1,3 @@
-using peldador.Cydevex.Autoload;
 using peldador.Cydevex.Particles;
 using peldador.Utils;
 using UnityEngine;

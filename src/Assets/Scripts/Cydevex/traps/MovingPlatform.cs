@@ -1,5 +1,3 @@
-using peldador.Cydevex.Autoload;
-using peldador.Cydevex.objects.Switch;
 using peldador.Cydevex.Particles;
 using peldador.Cydevex.Snapshots;
 using peldador.Cydevex.Sorting;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using peldador.Cydevex.Autoload;
 using peldador.Cydevex.Characters;
-using peldador.Cydevex.objects.Switch;
-using peldador.Cydevex.Objects.Switch;
+using static peldador.Cydevex.Objects.Switch;
 using peldador.Cydevex.Particles;
 using peldador.Cydevex.Snapshots;
 using peldador.Utils;

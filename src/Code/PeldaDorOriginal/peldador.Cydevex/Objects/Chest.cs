@@ -2,7 +2,6 @@ using peldador.Cydevex.Effects;
 using peldador.Cydevex.Inventory;
 using peldador.Cydevex.Inventory.Skins;
 using peldador.Cydevex.Particles;
-using peldador.Cydevex.SaveEventArgs;
 using peldador.Cydevex.Views;
 using peldador.Cydevex.Views.LayerSystemViews;
 using peldador.Cydevex.Weapons;

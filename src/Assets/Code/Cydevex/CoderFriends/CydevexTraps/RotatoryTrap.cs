@@ -2,13 +2,10 @@ using UnityEngine;
 
 using System.Collections.Generic;
 using System;
-using System.Linq;
 using peldador.Utils;
 using peldador.Cydevex.Snapshots;
 using peldador.Cydevex.Particles;
 using peldador.Cydevex.Sorting;
-using peldador.Cydevex.Logic;
-using peldador.Cydevex.Input;
 using peldador.Cydevex.Characters;
 using peldador.Cydevex.Objects;
 using peldador.Utils.Pause;

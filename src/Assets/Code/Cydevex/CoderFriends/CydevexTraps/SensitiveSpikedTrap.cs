@@ -5,8 +5,6 @@ using peldador.Utils;
 using peldador.Cydevex.Snapshots;
 using peldador.Cydevex.Particles;
 using peldador.Cydevex.Sorting;
-using peldador.Cydevex.Logic;
-using peldador.Cydevex.Input;
 using peldador.Cydevex.Characters;
 using peldador.Cydevex.Objects;
 using peldador.Utils.Pause;

@@ -1,6 +1,4 @@
 using peldador.Utils;
-using peldador.Cydevex.Utils;
-using peldador.Utils.Behaviour;
 using peldador.Utils.Pause;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using peldador.Cydevex.Effects;
 using peldador.Cydevex.Particles;
-using peldador.Cydevex.Utils;
 using peldador.Cydevex.Weapons;
 using peldador.Utils;
 using UnityEngine;

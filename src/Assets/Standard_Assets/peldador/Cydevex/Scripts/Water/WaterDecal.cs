@@ -1,5 +1,4 @@
 using peldador.Cydevex.Props;
-using peldador.Cydevex.Repository;
 using peldador.Cydevex.Snapshots;
 using peldador.Utils;
 using UnityEngine;

@@ -7,7 +7,7 @@ namespace peldador.Utils.Animations
     {
         private SpriteRenderer[] mSpriteRenderers;
 
-        public SpriteColorAnimation (float[] keyTimes, System.ValueType[] keyValues, System.ValueType initialValue, bool loop) : base (keyTimes, keyValues, initialValue, loop)
+        public SpriteColorAnimation (float[] keyTimes, System.ValueType[] keyValues, System.ValueType initialValue, bool loop = false) : base (keyTimes, keyValues, initialValue, loop)
         {
         }
 
