@@ -129,7 +129,7 @@ namespace peldador.Cydevex.Traps
             if(projectile != mCurrentlyStoppedOrb)
             {
                 var reflectionDirection = (GetOrbLaunchPosition() - projectile.transform.position).NormalizedIgnoringY();
-                projectile.Reflect(reflectionDirection, collider, false);
+                projectile.Reflect(reflectionDirection, collider);
             }
         }
 
