@@ -172,7 +172,7 @@ namespace peldador.Cydevex
             bars.ForEach(bar =>
             {
                 mBarOpenDelaySchedule[bar] = GameTimeScheduler.Schedule(
-                    GameTimeScheduler.ScheduleType.Normal,
+                    GameTimeScheduler.ScheduleType.TimeScaleIndependent,
                     () => bar.Play(GATE_ANIM_NAME[opened]),
                     1,
                     scheduleCount++ * 0.1f);

@@ -118,7 +118,7 @@ public class Warnable : MonoBehaviour
         TryInitialize();
         mWarnerGameobjectPairs.ForEach(kvp =>
         {
-            kvp.Key.gameObject.GetComponent<Switch>().SetActivationTarget(target);
+            kvp.Key.gameObject.GetComponent<Switch>()?.SetActivationTarget(target);
         });
     }
 
