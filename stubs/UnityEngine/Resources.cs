@@ -1,5 +1,5 @@
 // Stand-in for Unity's serialized assets: Resources.Load reads Resources/<path>.json (prefabs and ScriptableObjects,
-// see shared/DESIGN.md), art loads as a blank placeholder; Cloner does Instantiate's copy of serialized fields.
+// see shared/DESIGN.md), art loads as a blank placeholder (a folder of art for LoadAll: one {"type":"Sprite"} file each); Cloner does Instantiate's copy of serialized fields.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -84,7 +84,9 @@ namespace UnityEngine {
 				foreach (Action fill in fills) fill();
 				return go;
 			}
-			var so = (ScriptableObject)Activator.CreateInstance(FindType(root.GetProperty("type").GetString()), true);
+			Type type = FindType(root.GetProperty("type").GetString());
+			if (!typeof(ScriptableObject).IsAssignableFrom(type)) return Resources.Placeholder(path, type);
+			var so = (ScriptableObject)Activator.CreateInstance(type, true);
 			so.name = Path.GetFileName(path);
 			if (root.TryGetProperty("fields", out JsonElement fields)) SetFields(so, fields, null);
 			return so;
