@@ -1,12 +1,14 @@
 using System.Reflection;
 using peldador.Cydevex;
 using peldador.Cydevex.LevelManagement;
+using peldador.Cydevex.Views;
 using peldador.Cydevex.Views.LayerSystemViews;
 using peldador.Cydevex.Views.LayerSystemViews.Credits;
 using peldador.Cydevex.Views.LevelSelect;
 using peldador.Cydevex.Views.Loading;
 using peldador.Utils.Pause;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -189,7 +191,7 @@ namespace Cydevex.Tests {
 		}
 
 		[Fact]
-		public void PauseViewPausesResumesAndQuitsToTheLevelSelectOfThePlayedCampaign() {
+		public void ControllerHudPauseViewPausesResumesAndQuitsToTheLevelSelectOfThePlayedCampaign() {
 			StartTests.Boot();
 			Assert.True(StartTests.RunUntilLoaded("Cinematics"));
 			LoadingManager.LoadAnotherScene("2_3");
@@ -197,15 +199,27 @@ namespace Cydevex.Tests {
 			var pauses = new System.Collections.Generic.List<bool>();
 			PhysicsPauseManager.Instance.PauseStateChanged += pauses.Add;
 
-			// As ControllerHUD.OnPauseClick opens it.
-			GameObject pause = peldador.Cydevex.ViewLoader.Instance.LoadView(peldador.Cydevex.Views.ViewsNames.PauseView);
-			peldador.Utils.LayerSystem.LayerManager.Instance.AddLayerOnTop(pause, true, null, false, false, 1);
+			// The level's HUD canvas under the game camera, with its joysticks and pause button; Escape opens the pause view.
+			var camera = new GameObject("GameCamera");
+			camera.AddComponent<Camera>();
+			GameObject hud = Child(camera, "ControllerHUD", 0, typeof(RectTransform), typeof(EventSystem));
+			hud.SetActive(false);
+			ControllerHUD controllerHud = hud.AddComponent<ControllerHUD>();
+			foreach (string field in new[] { "_joystickTransform", "_fixedJoystickTransform", "_fishJoystickTransform" })
+				Serialized(controllerHud, field, Child(hud, field, 0, typeof(RectTransform)).GetComponent<RectTransform>());
+			Serialized(Serialized(controllerHud, "_mobileControls", Child(hud, "MobileControls", 0)), "_pauseButton", Child(hud, "PauseButton", 0));
+			hud.SetActive(true);
+			Input.SetKey(KeyCode.Escape, true);
+			EngineLoop.Step();
+			Input.SetKey(KeyCode.Escape, false);
 			EngineLoop.RunSeconds(1f);
+			Assert.False(hud.GetComponent<EventSystem>().enabled);
 			Tap(new Vector3(560, 240, 0));
 			EngineLoop.RunSeconds(1f);
+			Assert.True(hud.GetComponent<EventSystem>().enabled);
 			Assert.Equal(new[] { true, false }, pauses);
 
-			peldador.Utils.LayerSystem.LayerManager.Instance.AddLayerOnTop(pause, true, null, false, false, 1);
+			controllerHud.OnPauseClick();
 			EngineLoop.RunSeconds(1f);
 			Tap(new Vector3(1360, 240, 0));
 			Assert.True(StartTests.RunUntilLoaded("LevelSelect_2"));
