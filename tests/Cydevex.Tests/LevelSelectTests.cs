@@ -67,7 +67,7 @@ namespace Cydevex.Tests {
 				Serialized(shortcut.AddComponent<LevelShortcut>(), "_levelIndex", i);
 				Child(shortcut, "Sprite", 0, typeof(SpriteRenderer));
 				GameObject totem = Child(map, "TotemIcon_" + i, i * 400 - 600);
-				Child(totem, "Animator", 0, typeof(Animator));
+				Child(totem, "Animator", 0, typeof(Animator), typeof(TotemIconAnimationBridge));
 				Serialized(totem.AddComponent<TotemIcon>(), "_levelIndex", i);
 			}
 			GameObject path = Child(map, "1_2", 0, typeof(PausableBehaviour));
@@ -113,6 +113,36 @@ namespace Cydevex.Tests {
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	
+		[Fact]
+		public void PendingBeatOfTheLastLevelBreaksItsTotemThenOpensTheNextCampaign() {
+			SaveManager.SetIsLevelBeaten(new LevelIdentification(1, 1), true);
+			SaveManager.SetIsLevelUnlocked(new LevelIdentification(1, 2), true);
+			LevelUnlockManager.BeatLevel(new LevelIdentification(1, 2));
+			SaveManager.SetDisplayedDialogForLevelSelect(1, true);
+			BootIntoLevelSelect();
+			Animator totem = GameObject.Find("TotemIcon_2").GetComponentInChildren<Animator>();
+			Assert.Equal("Idle", totem.CurrentState);
+
+			Assert.True(EngineLoop.RunUntil(() => totem.CurrentState == "Broken", 600));
+			totem.GetComponent<TotemIconAnimationBridge>().OnBrokenAnimationFinished();
+			Assert.Equal("BrokenStatic", totem.CurrentState);
+			Assert.True(StartTests.RunUntilLoaded("LevelSelect_2"));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void WithASkinUnlockedOpeningALevelShowsTheItemsScreenFirst() {
+			SaveManager.SetIsHookSkinUnlocked(HookSkins.Area, true);
+			SaveManager.SetDisplayedDialogForLevelSelect(1, true);
+			BootIntoLevelSelect();
+			EngineLoop.Step();
+			Press(RewiredConsts.Action.COMMIT);
+			EngineLoop.Run(60);
+			Assert.True(Object.FindObjectOfType<ItemsCategoriesView>().gameObject.activeSelf);
+			Assert.Equal("LevelSelect_1", SceneManager.GetActiveScene().name);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		[Fact]
 		public void HudAdvancesToTheNextCampaignOnlyOnceItsLastLevelIsBeaten() {
 			SaveManager.SetIsLevelBeaten(new LevelIdentification(1, 1), true);
