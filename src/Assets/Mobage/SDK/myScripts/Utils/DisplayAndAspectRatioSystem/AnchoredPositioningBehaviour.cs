@@ -66,13 +66,13 @@ namespace peldador.Utils
             float xPos = this.transform.localPosition.x;
             float yPos = this.transform.localPosition.y;
             Vector3 objectSize = this.gameObject.GetSize(true, true);
-            if (this.ReferenceAnchorForX != ExternalXAnchor.None)
+            if (this.ReferenceAnchorForX != ExternalXAnchor.Free)
             {
                 xPos = this.GetPositionForCoordinateForX(cameraSize.x, this.ReferenceAnchorForX);
                 this.CompensateInternalAnchorForX(ref xPos, objectSize.x, this.InternalAnchorForX);
                 this.CompensateOffset(Coordinate2D.X, ref xPos, this.Offset.x);
             }
-            if (this.ReferenceAnchorForY != ExternalYAnchor.None)
+            if (this.ReferenceAnchorForY != ExternalYAnchor.Free)
             {
                 yPos = this.GetPositionForCoordinateForY(cameraSize.y, this.ReferenceAnchorForY);
                 this.CompensateInternalAnchorForY(ref yPos, objectSize.y, this.InternalAnchorForY);
