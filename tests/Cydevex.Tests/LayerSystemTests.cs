@@ -31,7 +31,7 @@ namespace Cydevex.Tests {
 			return view;
 		}
 
-		static void Tap(Vector3 screenPosition) {
+		internal static void Tap(Vector3 screenPosition) {
 			Input.mousePosition = screenPosition;
 			Input.SetMouseButton(0, true);
 			EngineLoop.Step();
@@ -155,7 +155,7 @@ namespace Cydevex.Tests {
 		}
 
 		// Sets a serialized field, as the scene file would.
-		static T Serialized<T>(T component, string field, object value) where T : Component {
+		internal static T Serialized<T>(T component, string field, object value) where T : Component {
 			for (System.Type type = component.GetType(); type != null; type = type.BaseType) {
 				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 				if (info != null) { info.SetValue(component, value); return component; }

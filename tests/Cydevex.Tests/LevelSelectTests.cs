@@ -1,4 +1,3 @@
-using System.Reflection;
 using peldador.Cydevex;
 using peldador.Cydevex.LevelManagement;
 using peldador.Cydevex.Views;
@@ -11,18 +10,11 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Cydevex.Tests.LayerSystemTests;
 
 namespace Cydevex.Tests {
 	public class LevelSelectTests : EngineTest {
 		static readonly Vector3 CENTER = new Vector3(960, 540, 0);
-
-		static T Serialized<T>(T component, string field, object value) where T : Component {
-			for (System.Type type = component.GetType(); type != null; type = type.BaseType) {
-				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-				if (info != null) { info.SetValue(component, value); return component; }
-			}
-			throw new System.ArgumentException(field);
-		}
 
 		static GameObject Child(GameObject parent, string name, float x, params System.Type[] components) {
 			var go = new GameObject(name);
@@ -30,14 +22,6 @@ namespace Cydevex.Tests {
 			go.transform.localPosition = new Vector3(x, 0, 10);
 			foreach (System.Type type in components) go.AddComponent(type);
 			return go;
-		}
-
-		static void Tap(Vector3 screenPosition) {
-			Input.mousePosition = screenPosition;
-			Input.SetMouseButton(0, true);
-			EngineLoop.Step();
-			Input.SetMouseButton(0, false);
-			EngineLoop.Step();
 		}
 
 		static void Press(int action) {
