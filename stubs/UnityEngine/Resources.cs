@@ -192,8 +192,9 @@ namespace UnityEngine {
 			go.mActiveSelf = source.mActiveSelf;
 			GameObject.sLive.Remove(go);
 			map[source] = go;
-			Transform st = source.transform, gt = go.transform;
+			Transform st = source.transform, gt = st is RectTransform ? go.EnsureRectTransform() : go.transform;
 			gt.localPosition = st.localPosition; gt.localRotation = st.localRotation; gt.localScale = st.localScale;
+			if (st is RectTransform sr) { var gr = (RectTransform)gt; gr.sizeDelta = sr.sizeDelta; gr.anchorMin = sr.anchorMin; gr.anchorMax = sr.anchorMax; gr.pivot = sr.pivot; }
 			map[st] = gt;
 			foreach (Component c in source.mComponents.Skip(1).Where(c => !c.mDestroyed)) {
 				var nc = (Component)Activator.CreateInstance(c.GetType(), true);
