@@ -13,6 +13,8 @@ namespace Rewired
         public static PlayerHelper players { get; private set; } = new PlayerHelper();
 
         internal static readonly List<Controller> customControllers = new List<Controller>();
+        internal static ActionElementMap[] keyboardMap = new ActionElementMap[0];
+        internal static ActionElementMap[] customControllerMap = new ActionElementMap[0];
         static int sUpdatedFrame = -1;
 
         public class PlayerHelper
@@ -46,6 +48,8 @@ namespace Rewired
         {
             players = new PlayerHelper();
             customControllers.Clear();
+            keyboardMap = new ActionElementMap[0];
+            customControllerMap = new ActionElementMap[0];
             InputSourceUpdateEvent = null;
             ControllerConnectedEvent = null;
             ControllerDisconnectedEvent = null;
@@ -158,6 +162,7 @@ namespace Rewired
                 if (typeof(T) != typeof(CustomController)) return null;
                 // Custom controllers are defined in the input manager's setup: any tag asked for exists.
                 var created = new CustomController(tag);
+                foreach (var m in ReInput.customControllerMap) created.Map(m.element, m.actionId);
                 ReInput.customControllers.Add(created);
                 return created as T;
             }
@@ -201,6 +206,8 @@ namespace Rewired
             foreach (var c in controllers.custom)
                 foreach (var m in c.map)
                     if (m.Value.Equals(key) && c.buttons.TryGetValue(m.Key, out bool b)) value |= b;
+            foreach (var m in ReInput.keyboardMap)
+                if (key.Equals(m.actionId) && IsPressed(m)) value = true;
             if (a.frame != Time.frameCount) { a.prev = a.seen; a.frame = Time.frameCount; }
             a.seen = value;
             return (value, a.prev);
@@ -213,9 +220,40 @@ namespace Rewired
             foreach (var c in controllers.custom)
                 foreach (var m in c.map)
                     if (m.Value.Equals(key) && c.axes.TryGetValue(m.Key, out float v) && Math.Abs(v) > Math.Abs(value)) value = v;
-            return value;
+            float keys = 0f;
+            foreach (var m in ReInput.keyboardMap)
+                if (key.Equals(m.actionId) && IsPressed(m)) keys += m.axisContribution;
+            return Math.Abs(keys) > Math.Abs(value) ? Mathf.Clamp(keys, -1f, 1f) : value;
+        }
+
+        // Keyboard keys always drive their actions; mouse buttons (KeyCode.Mouse0...) only while the mouse is assigned to the player.
+        bool IsPressed(ActionElementMap m)
+        {
+            KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), m.element);
+            if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2) return controllers.hasMouse && Input.GetMouseButton(key - KeyCode.Mouse0);
+            return Input.GetKey(key);
         }
     }
 
-    public class InputManager : MonoBehaviour { }
+    // Stand-in's own: an element (a KeyCode name for the keyboard and mouse, an element name for a custom controller) driving an action.
+    [Serializable]
+    public class ActionElementMap
+    {
+        public string element;
+        public int actionId;
+        public float axisContribution = 1f;
+    }
+
+    // The Rewired Input Manager of the scene: its editor data holds the keyboard/mouse map and the touch controller's element map.
+    public class InputManager : MonoBehaviour
+    {
+        [SerializeField] ActionElementMap[] _keyboardMap = new ActionElementMap[0];
+        [SerializeField] ActionElementMap[] _customControllerMap = new ActionElementMap[0];
+
+        void Awake()
+        {
+            ReInput.keyboardMap = _keyboardMap;
+            ReInput.customControllerMap = _customControllerMap;
+        }
+    }
 }

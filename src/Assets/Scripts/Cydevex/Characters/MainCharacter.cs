@@ -917,7 +917,7 @@ namespace peldador.Cydevex.Characters
             SoundManager.PlayLevelEndJingle();
         }
 			
-        public override bool OnCharacterHit(Transform referenceTransform, Collider referenceCollider, int damage, float? knockbackDistanceOverride, bool applyStun, Action<Character> afterKnockbackAction)
+        public override bool OnCharacterHit(Transform referenceTransform, Collider referenceCollider, int damage, float? knockbackDistanceOverride = null, bool applyStun = false, Action<Character> afterKnockbackAction = null)
         {
             bool returnValue = false;
             if (!mIsInvulnerable && !IsDead)
