@@ -443,8 +443,9 @@ namespace UnityEngine {
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
 		public Vector3 relativeVelocity { get; set; }
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		/// As Unity: the rigidbody's object when the collider has one, else the collider's.
+		public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : null; } }
+		public Transform transform { get { return gameObject != null ? gameObject.transform : null; } }
 		public int contactCount { get { return contacts.Length; } }
 		public ContactPoint GetContact(int index) { return contacts[index]; }
 	}
@@ -483,7 +484,8 @@ namespace UnityEngine {
 		internal static bool RaycastCollider(Collider c, Ray ray, float maxDistance, out RaycastHit hit) {
 			hit = default(RaycastHit);
 			Bounds b = c.bounds;
-			if (!b.IntersectRay(ray, out float distance) || distance > maxDistance) return false;
+			// As in Unity, a ray that starts inside a collider does not hit it.
+			if (b.Contains(ray.origin) || !b.IntersectRay(ray, out float distance) || distance > maxDistance) return false;
 			Vector3 point = ray.GetPoint(distance);
 			hit = new RaycastHit { collider = c, distance = distance, point = point, normal = Normal(b, point) };
 			return true;
