@@ -210,10 +210,12 @@ namespace UnityEngine {
 			return go;
 		}
 
+		// The whole instantiated hierarchy comes alive, also a child that an Awake above moves out of it.
 		static void Activate(GameObject go) {
 			GameObject.sLive.Add(go);
+			Transform[] children = go.transform.mChildren.ToArray();
 			foreach (Component c in go.mComponents.ToArray()) if (!c.mDestroyed && !go.mDestroyed) EngineLoop.OnComponentAdded(c);
-			foreach (Transform child in go.transform.mChildren.ToArray()) { child.gameObject.mScene = go.mScene; Activate(child.gameObject); }
+			foreach (Transform child in children) { child.gameObject.mScene = go.mScene; Activate(child.gameObject); }
 		}
 
 		static bool Serialized(FieldInfo f) {
