@@ -197,20 +197,21 @@ namespace Rewired
             return a;
         }
 
-        // Down and Up compare with the value read in an earlier frame (Time.frameCount), so they hold for one frame.
+        // Down and Up compare with the value read in an earlier frame (Time.frameCount), so they hold for one frame;
+        // keys compare with the previous frame, as the engine's Input knows it.
         (bool value, bool prev) Read(object key)
         {
             ReInput.UpdateInputSources();
             var a = Get(key);
-            bool value = a.value;
+            bool value = a.value, keys = false, keysBefore = false;
             foreach (var c in controllers.custom)
                 foreach (var m in c.map)
                     if (m.Value.Equals(key) && c.buttons.TryGetValue(m.Key, out bool b)) value |= b;
             foreach (var m in ReInput.keyboardMap)
-                if (key.Equals(m.actionId) && IsPressed(m)) value = true;
+                if (key.Equals(m.actionId)) { keys |= IsPressed(m); keysBefore |= WasPressed(m); }
             if (a.frame != Time.frameCount) { a.prev = a.seen; a.frame = Time.frameCount; }
             a.seen = value;
-            return (value, a.prev);
+            return (value || keys, a.prev || keysBefore);
         }
 
         float ReadAxis(object key)
@@ -232,6 +233,14 @@ namespace Rewired
             KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), m.element);
             if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2) return controllers.hasMouse && Input.GetMouseButton(key - KeyCode.Mouse0);
             return Input.GetKey(key);
+        }
+
+        bool WasPressed(ActionElementMap m)
+        {
+            KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), m.element);
+            if (key < KeyCode.Mouse0 || key > KeyCode.Mouse2) return Input.GetKey(key) && !Input.GetKeyDown(key) || Input.GetKeyUp(key);
+            int button = key - KeyCode.Mouse0;
+            return controllers.hasMouse && (Input.GetMouseButton(button) && !Input.GetMouseButtonDown(button) || Input.GetMouseButtonUp(button));
         }
     }
 
