@@ -1,0 +1,6 @@
+namespace peldador.Utils.DependencyInjection
+{
+	public interface IEvents
+	{
+	}
+}
