@@ -122,7 +122,7 @@ namespace Cydevex.Tests {
 		}
 
 		[Fact]
-		public void RightArrowRunsTheFisherRightWithAccelerationAndReleasingBrakesHim() {
+		public void RightArrowRunsTheFisherRightWithAccelerationReleasingBrakesAndTheTouchStickRunsHimBack() {
 			MainCharacter fisher = Level();
 			Vector3 start = fisher.Position;
 			Assert.Equal(new Vector3(168, 0, 320), start);
@@ -140,6 +140,10 @@ namespace Cydevex.Tests {
 			Assert.True(fisher.Velocity.x > 0f);
 			EngineLoop.RunSeconds(0.2f);
 			Assert.Equal(Vector3.zero, fisher.Velocity);
+
+			CnControls.CnInputManager.SetAxis("Horizontal", -1f);
+			Assert.True(EngineLoop.RunUntil(() => fisher.Velocity.x < 0f, 3));
+			Assert.Equal(Direction.West, fisher.CurrentLookingDirection);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
