@@ -1,10 +1,17 @@
+using System.Linq;
 using System.Reflection;
 using peldador.Cydevex;
 using peldador.Cydevex.AreaManagement;
+using peldador.Cydevex.CameraManagement;
+using peldador.Cydevex.Characters;
+using peldador.Cydevex.Characters.Enemies;
+using peldador.Cydevex.Views;
 using peldador.Cydevex.Sorting;
 using peldador.Cydevex.Water;
 using peldador.Utils.Pause;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Cydevex.Tests {
@@ -24,12 +31,12 @@ namespace Cydevex.Tests {
 			throw new System.MissingFieldException(field);
 		}
 
-		static AreaDefinition Area(int x, string spawnAlias) {
+		static AreaDefinition Area(int x, int width, string spawnAlias) {
 			var spawnPoint = Set(Set(new SimpleSpawnPoint(), "_alias", spawnAlias), "_position", new Vector3(100, 0, 100));
-			return new AreaDefinition(new AreaIdentification(x, x + 1, 1, 2), new[] { spawnPoint }, null);
+			return new AreaDefinition(new AreaIdentification(x, x + width, 1, 3), new[] { spawnPoint }, null);
 		}
 
-		/// A level scene as it holds its areas: a tile map two areas wide and one high, their definitions and the objects in them.
+		/// A level scene's areas: a tile map of three screens by two, a first area two screens wide and a second one beside it.
 		static AreaManager TwoAreasLevel() {
 			var tileMapObject = new GameObject("TileMap");
 			tk2dTileMap tileMap = tileMapObject.AddComponent<tk2dTileMap>();
@@ -37,12 +44,12 @@ namespace Cydevex.Tests {
 			tileMap.renderData = new GameObject("RenderData");
 			var chunk = new GameObject("Chunk");
 			chunk.transform.parent = tileMap.renderData.transform;
-			chunk.transform.position = new Vector3(1280, 0, 509);
-			chunk.transform.localScale = new Vector3(2560, 0, 1018);
+			chunk.transform.position = new Vector3(1920, 0, 1018);
+			chunk.transform.localScale = new Vector3(3840, 0, 2036);
 			chunk.AddComponent<MeshRenderer>();
 			var manager = new GameObject("AreaManager").AddComponent<AreaManager>();
 			Set(manager, "_areaContainer", tileMapObject.AddComponent<Tk2dAreaContainer>());
-			Set(manager, "_areaDefinitions", new[] { Area(1, "CHECKPOINT"), Area(2, "CHECKPOINT1") });
+			Set(manager, "_areaDefinitions", new[] { Area(1, 2, "CHECKPOINT"), Area(3, 1, "CHECKPOINT1") });
 			return manager;
 		}
 
@@ -58,10 +65,111 @@ namespace Cydevex.Tests {
 			return go.AddComponent<WaterCoast>();
 		}
 
+		/// The level scene opened as the player opens it (its start object boots every system), its camera and sorter, its
+		/// areas and an armorfish in them, and the fisher that Level instantiates at the current spawn point.
+		static MainCharacter EnterLevel(out SimpleFishEnemy armorfish) {
+			SceneManager.SetActiveSceneName("Level_1_3");
+			new GameObject("Start").AddComponent<StartScript>();
+			var camera = new GameObject("Camera").AddComponent<Camera>();
+			camera.orthographicSize = 360;
+			camera.gameObject.AddComponent<CameraShaker>();
+			camera.gameObject.AddComponent<GameCamera>();
+			new GameObject("Sorter").AddComponent<OrderInLayerSorter>();
+			armorfish = Object.Instantiate(Resources.Load<SimpleFishEnemy>("Prefabs/Enemies/SimpleFish"), new Vector3(1000, 0, 600), Quaternion.identity);
+			AreaManager manager = TwoAreasLevel();
+			manager.InitializeInCurrentSpawnPoint();
+			MainCharacter fisher = Object.Instantiate(Resources.Load<MainCharacter>("Prefabs/MainCharacter"));
+			fisher.transform.position = manager.CurrentArea.GetCurrentSpawnPoint().NormalizePosition(manager.CurrentArea);
+			EngineLoop.Step();
+			return fisher;
+		}
+
+		[Fact]
+		public void ACharacterIsHurtKnockedBackStunnedPoisonedAndDiesAtZeroLife() {
+			MainCharacter fisher = EnterLevel(out SimpleFishEnemy armorfish);
+			Character fish = armorfish;
+			int lifeChanges = 0, damages = 0, deaths = 0;
+			fish.LifeChanged += c => lifeChanges++;
+			fish.DamageTook += c => damages++;
+			fish.Death += c => deaths++;
+			float distance = Vector3.Distance(fish.Position, fisher.Position);
+
+			Assert.True(fish.OnCharacterHit(fisher.transform, fisher.SceneColliderContainer.Collider, 1, null, true));
+			Assert.Equal(1, fish.CurrentLife);
+			Assert.Equal("Damaged", fish.StateMachine.CurrentState);
+			Assert.False(fish.CanUpdateInternally);
+			EngineLoop.RunSeconds(0.4f);
+			Assert.True(Vector3.Distance(fish.Position, fisher.Position) > distance + 100);
+			Assert.False(fish.CanUpdateInternally);
+			EngineLoop.RunSeconds(0.5f);
+			Assert.True(fish.CanUpdateInternally);
+			Assert.Equal("Patrolling", fish.StateMachine.CurrentState);
+
+			float speed = armorfish.PatrolMovementSpeed;
+			fish.ApplyTemporaryPoisonEffect(1f, SingleChannelForceComponent.B);
+			SpriteRenderer body = fish.GetComponentInChildren<SpriteRenderer>();
+			Assert.True(fish.IsPoisoned);
+			Assert.Equal(speed / 2, armorfish.PatrolMovementSpeed);
+			Assert.Equal(1f, body.color.b);
+			Assert.True(body.color.r < 1f);
+			EngineLoop.RunSeconds(1.1f);
+			Assert.False(fish.IsPoisoned);
+			Assert.Equal(Color.white, body.color);
+
+			Assert.True(fish.OnCharacterHit(fisher.transform, fisher.SceneColliderContainer.Collider, 1));
+			Assert.True(fish.IsDead);
+			Assert.Equal("Dead", fish.StateMachine.CurrentState);
+			Assert.False(fish.OnCharacterHit(fisher.transform, fisher.SceneColliderContainer.Collider, 1));
+			Assert.Equal((2, 2, 1), (lifeChanges, damages, deaths));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TheCameraFollowsTheFisherInsideTheAreaBounds() {
+			MainCharacter fisher = EnterLevel(out _);
+			Transform camera = GameCamera.Instance.transform;
+			Assert.Equal(639.5f, camera.position.x, 1);
+			fisher.transform.position = new Vector3(1500, 0, 1000);
+			EngineLoop.RunSeconds(2f);
+			Assert.InRange(camera.position.x, 1499f, 1501f);
+			fisher.transform.position = new Vector3(2500, 0, 1000);
+			EngineLoop.RunSeconds(2f);
+			Assert.InRange(camera.position.x, 1919f, 1919.5f);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void HeartsFollowTheFishersLife() {
+			MainCharacter fisher = EnterLevel(out _);
+			var heart = new GameObject("Heart");
+			heart.AddComponent<RectTransform>().sizeDelta = new Vector2(40, 40);
+			heart.AddComponent<Animator>();
+			heart.AddComponent<Image>();
+			Set(Set(heart.AddComponent<Heart>(), "_fullSprite", new Sprite()), "_emptySprite", new Sprite());
+			Set(Set(new GameObject("Hearts").AddComponent<HeartContainer>(), "_heart", heart.GetComponent<Heart>()), "_spacingBetweenItems", 10);
+			EngineLoop.Step();
+			Heart[] hearts = Object.FindObjectsOfType<Heart>();
+			Assert.Equal(4, hearts.Length);
+			Assert.All(hearts, h => Assert.True(h.IsFull));
+
+			var enemy = new GameObject("Enemy");
+			enemy.transform.position = fisher.Position + new Vector3(50, 0, 0);
+			fisher.OnCharacterHit(enemy.transform, enemy.AddComponent<BoxCollider>(), 1);
+			Assert.Equal(3, hearts.Count(h => h.IsFull));
+			Heart lost = hearts.Single(h => !h.IsFull);
+			Assert.Equal(3 * 50f, lost.Position.x);
+			Assert.Equal("Losing", lost.GetComponent<Animator>().CurrentState);
+
+			fisher.OnHeartCollected();
+			Assert.All(hearts, h => Assert.True(h.IsFull));
+			Assert.Equal("HeartRecovering", lost.GetComponent<Animator>().CurrentState);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		[Fact]
 		public void SwitchingAreaSleepsTheOldAreaWakesTheNewAndRestoresItsSnapshot() {
 			Animator first = Coast(600).GetComponentInChildren<Animator>();
-			Animator second = Coast(1900).GetComponentInChildren<Animator>();
+			Animator second = Coast(3200).GetComponentInChildren<Animator>();
 			AreaManager manager = TwoAreasLevel();
 			manager.InitializeInCurrentSpawnPoint();
 
