@@ -9,6 +9,8 @@ using peldador.Cydevex.Characters;
 using peldador.Cydevex.Effects;
 using peldador.Cydevex.Gates;
 using peldador.Cydevex.Inventory.Skins;
+using peldador.Cydevex.Views;
+using peldador.Cydevex.Views.LayerSystemViews;
 using peldador.Cydevex.Objects;
 using peldador.Cydevex.Particles;
 using peldador.Cydevex.Props;
@@ -413,10 +415,11 @@ namespace Cydevex.Tests {
 		}
 
 		[Fact]
-		public void ThreeSlashesOpenTheChestAndUnlockItsSkin() {
+		public void ThreeSlashesOpenTheChestAndUnlockItsSkinShownInItsView() {
 			Boot();
+			OnScreenController.Create();
 			GameObject go = Obj("Chest", null);
-			Obj("Body", go.transform, typeof(Animator));
+			Obj("Body", go.transform, typeof(Animator), typeof(ChestAnimationBridge));
 			var chest = Add<Chest>(go, "_mainCharacterSkin", "Armor", "_itemSpriteRenderer", Obj("Item", go.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>(), "_chestOpeningExit", go.transform);
 			Live(go);
 			bool opened = false;
@@ -432,6 +435,16 @@ namespace Cydevex.Tests {
 			Assert.NotNull(Playing("Chest", "OpeningChest"));
 			Assert.True(SaveManager.IsMainCharacterSkinUnlocked(MainCharacterSkins.Armor));
 			Assert.True(ParticlePlaying("ChestOpening"));
+			Assert.False(OnScreenController.IsShowing);
+
+			go.GetComponentInChildren<ChestAnimationBridge>().OnOpeningAnimationEnded();
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<ItemUnlockedView>() != null, 120));
+			EngineLoop.RunSeconds(1f);
+			Input.SetKey(KeyCode.Escape, true);
+			EngineLoop.Step();
+			Input.SetKey(KeyCode.Escape, false);
+			Assert.True(EngineLoop.RunUntil(() => Playing("Chest", "OpenedChest") != null, 120));
+			Assert.True(OnScreenController.IsShowing);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
