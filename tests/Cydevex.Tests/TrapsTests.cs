@@ -13,6 +13,7 @@ using peldador.Cydevex.Views;
 using peldador.Cydevex.Views.LayerSystemViews;
 using peldador.Cydevex.Objects;
 using peldador.Cydevex.Particles;
+using peldador.Cydevex.Projectiles;
 using peldador.Cydevex.Props;
 using peldador.Cydevex.PushableObject;
 using peldador.Cydevex.Sorting;
@@ -374,6 +375,33 @@ namespace Cydevex.Tests {
 			foot.transform.position = new Vector3(1000, 0, 1000);
 			EngineLoop.RunSeconds(2f);
 			Assert.Equal(2, Flying<FireballTrapProjectile>().Length);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void EnergyTurretSpawnsOrbsAtTheFisherAndAnOrbSlashedBackBreaksItAndOpensItsGate() {
+			Boot();
+			GameObject go = AreaObject("EnergyTurret", 600, 600, typeof(HitTintApply), typeof(Warner));
+			GameObject poles = Obj("Poles", go.transform, typeof(SpriteRenderer), typeof(Animator), typeof(EnergyTurretPoles));
+			GameObject bright = Obj("Bright", go.transform, typeof(Animator), typeof(EnergyTurretBright));
+			Add<EnergyTurret>(go, "_polesAnimator", poles.GetComponent<Animator>(), "_brightAnimator", bright.GetComponent<Animator>());
+			Gate gate = BuildGate<Gate>("And", Live(go));
+			Live(gate.gameObject);
+			Fisher(600, 200);
+			EnterLevel();
+
+			EngineLoop.Run(2);
+			Assert.NotNull(Playing("EnergyTurret", "OpenPoles"));
+			poles.SendMessage("AnimEvent_FinishedOpening");
+			EngineLoop.Run(2);
+			var orb = Object.FindObjectOfType<CydevexBossPingPongProjectile>();
+			float z = orb.transform.position.z;
+			EngineLoop.RunSeconds(3f);
+			Assert.True(orb.transform.position.z < z - 20f);
+
+			orb.GetComponentInChildren<SlashReceiver>().OnReceiveWithOnTriggerEnter(Slash(), 1);
+			Assert.True(EngineLoop.RunUntil(() => Playing("EnergyTurret", "BreakPoles") != null, 600));
+			Assert.True(IsOpen(gate));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
