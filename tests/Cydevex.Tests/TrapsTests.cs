@@ -9,8 +9,11 @@ using peldador.Cydevex.Characters;
 using peldador.Cydevex.Effects;
 using peldador.Cydevex.Gates;
 using peldador.Cydevex.Inventory.Skins;
+using peldador.Cydevex.Views;
+using peldador.Cydevex.Views.LayerSystemViews;
 using peldador.Cydevex.Objects;
 using peldador.Cydevex.Particles;
+using peldador.Cydevex.Projectiles;
 using peldador.Cydevex.Props;
 using peldador.Cydevex.PushableObject;
 using peldador.Cydevex.Sorting;
@@ -375,6 +378,33 @@ namespace Cydevex.Tests {
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
+		[Fact]
+		public void EnergyTurretSpawnsOrbsAtTheFisherAndAnOrbSlashedBackBreaksItAndOpensItsGate() {
+			Boot();
+			GameObject go = AreaObject("EnergyTurret", 600, 600, typeof(HitTintApply), typeof(Warner));
+			GameObject poles = Obj("Poles", go.transform, typeof(SpriteRenderer), typeof(Animator), typeof(EnergyTurretPoles));
+			GameObject bright = Obj("Bright", go.transform, typeof(Animator), typeof(EnergyTurretBright));
+			Add<EnergyTurret>(go, "_polesAnimator", poles.GetComponent<Animator>(), "_brightAnimator", bright.GetComponent<Animator>());
+			Gate gate = BuildGate<Gate>("And", Live(go));
+			Live(gate.gameObject);
+			Fisher(600, 200);
+			EnterLevel();
+
+			EngineLoop.Run(2);
+			Assert.NotNull(Playing("EnergyTurret", "OpenPoles"));
+			poles.SendMessage("AnimEvent_FinishedOpening");
+			EngineLoop.Run(2);
+			var orb = Object.FindObjectOfType<CydevexBossPingPongProjectile>();
+			float z = orb.transform.position.z;
+			EngineLoop.RunSeconds(3f);
+			Assert.True(orb.transform.position.z < z - 20f);
+
+			orb.GetComponentInChildren<SlashReceiver>().OnReceiveWithOnTriggerEnter(Slash(), 1);
+			Assert.True(EngineLoop.RunUntil(() => Playing("EnergyTurret", "BreakPoles") != null, 600));
+			Assert.True(IsOpen(gate));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		static T Mover<T>(string name, float x, float z, string axis, float distance, float duration, params GameObject[] warners) where T : AbstractMovingElement {
 			GameObject go = AreaObject(name, x, z);
 			Warned(go, "And", warners);
@@ -413,10 +443,11 @@ namespace Cydevex.Tests {
 		}
 
 		[Fact]
-		public void ThreeSlashesOpenTheChestAndUnlockItsSkin() {
+		public void ThreeSlashesOpenTheChestAndUnlockItsSkinShownInItsView() {
 			Boot();
+			OnScreenController.Create();
 			GameObject go = Obj("Chest", null);
-			Obj("Body", go.transform, typeof(Animator));
+			Obj("Body", go.transform, typeof(Animator), typeof(ChestAnimationBridge));
 			var chest = Add<Chest>(go, "_mainCharacterSkin", "Armor", "_itemSpriteRenderer", Obj("Item", go.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>(), "_chestOpeningExit", go.transform);
 			Live(go);
 			bool opened = false;
@@ -432,6 +463,16 @@ namespace Cydevex.Tests {
 			Assert.NotNull(Playing("Chest", "OpeningChest"));
 			Assert.True(SaveManager.IsMainCharacterSkinUnlocked(MainCharacterSkins.Armor));
 			Assert.True(ParticlePlaying("ChestOpening"));
+			Assert.False(OnScreenController.IsShowing);
+
+			go.GetComponentInChildren<ChestAnimationBridge>().OnOpeningAnimationEnded();
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<ItemUnlockedView>() != null, 120));
+			EngineLoop.RunSeconds(1f);
+			Input.SetKey(KeyCode.Escape, true);
+			EngineLoop.Step();
+			Input.SetKey(KeyCode.Escape, false);
+			Assert.True(EngineLoop.RunUntil(() => Playing("Chest", "OpenedChest") != null, 120));
+			Assert.True(OnScreenController.IsShowing);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
