@@ -238,6 +238,11 @@ namespace Cydevex.Tests {
 			var boss = Object.FindObjectOfType<CydevexBoss>();
 			var bridge = boss.GetComponentInChildren<CydevexBossAnimationBridge>();
 			MainCharacter fisher = MainCharacter.Instance;
+			SpriteRenderer centerSpike = boss.transform.parent.Find("CenterTrapGroup/Trap/Spike").GetComponent<SpriteRenderer>();
+			bridge.OnIntroActivateCentralTrapGroup();
+			EngineLoop.RunSeconds(3f);
+			Assert.Equal(Color.white, centerSpike.color);
+			Assert.Equal(0f, boss.transform.parent.Find("TrapGroup1/Trap/Spike").GetComponent<SpriteRenderer>().color.a);
 			Random.InitState(2);
 			boss.StartFight();
 			EngineLoop.Step();
