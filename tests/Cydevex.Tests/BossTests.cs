@@ -18,13 +18,6 @@ using Xunit;
 namespace Cydevex.Tests {
 	public class BossTests : EngineTest {
 		/// Sets a serialized field as the scene file would.
-		static T Set<T>(T target, string field, object value) {
-			for (var type = target.GetType(); type != null; type = type.BaseType) {
-				FieldInfo f = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (f != null) { f.SetValue(target, value); return target; }
-			}
-			throw new System.MissingFieldException(field);
-		}
 
 		static CustomCurve Linear() {
 			return Set(new CustomCurve(), "_curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));

@@ -14,12 +14,6 @@ namespace Cydevex.Tests {
 	public class EnemiesTests : EngineTest {
 		MainCharacter Fisher;
 
-		static void Set(object target, string field, object value) {
-			for (System.Type t = target.GetType(); t != null; t = t.BaseType) {
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (f != null) { f.SetValue(target, value); return; }
-			}
-		}
 
 		static T Place<T>(string prefab, float x, float z) where T : Component {
 			var go = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Enemies/" + prefab), new Vector3(x, 0, z), Quaternion.identity);

@@ -21,13 +21,6 @@ using Xunit;
 namespace Cydevex.Tests {
 	public class FisherTests : EngineTest {
 		/// Sets a serialized field as the scene file would.
-		static T Set<T>(T target, string field, object value) {
-			for (var type = target.GetType(); type != null; type = type.BaseType) {
-				FieldInfo f = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (f != null) { f.SetValue(target, value); return target; }
-			}
-			throw new System.MissingFieldException(field);
-		}
 
 		/// Level 1-2 as its scene holds it: the boot object, the game camera, one area on a floor tile map
 		/// (tiles of 64, slime on the given columns of row 5) and the Level, which brings the fisher in.

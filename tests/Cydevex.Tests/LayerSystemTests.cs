@@ -116,7 +116,7 @@ namespace Cydevex.Tests {
 				var go = new GameObject(corner.Item1);
 				go.transform.SetParent(view.transform, false);
 				go.transform.localPosition = corner.Item2;
-				Serialized(area, corner.Item1, go);
+				Set(area, corner.Item1, go);
 			}
 			content.SetActive(true);
 			EngineLoop.Step();
@@ -155,13 +155,6 @@ namespace Cydevex.Tests {
 		}
 
 		// Sets a serialized field, as the scene file would.
-		internal static T Serialized<T>(T component, string field, object value) where T : Component {
-			for (System.Type type = component.GetType(); type != null; type = type.BaseType) {
-				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (info != null) { info.SetValue(component, value); return component; }
-			}
-			throw new System.ArgumentException(field);
-		}
 
 		static GameObject Text(Transform parent, string name, string text) {
 			var go = new GameObject(name);
@@ -176,12 +169,12 @@ namespace Cydevex.Tests {
 			root.SetActive(false);
 			root.AddComponent<Camera>();
 			CinematicController controller = root.AddComponent<CinematicController>();
-			Serialized(controller, "_cinematicIntro", Text(root.transform, "Intro", ""));
-			Serialized(controller, "_cinematicFinal", Text(root.transform, "Final", ""));
-			Serialized(controller, "_subtitlesObj", Text(root.transform, "Subtitles", "A subtitle line about this long"));
-			Serialized(controller, "_touchToSkipObj", Text(root.transform, "TouchToSkip", "Touch to skip"));
-			Serialized(controller, "_pressAnyBtnToSkipObj", Text(root.transform, "PressAnyButtonToSkip", "Press any button to skip"));
-			CinematicAnimationBridge bridge = Serialized(root.transform.Find("Intro").gameObject.AddComponent<CinematicAnimationBridge>(), "_cinematicController", controller);
+			Set(controller, "_cinematicIntro", Text(root.transform, "Intro", ""));
+			Set(controller, "_cinematicFinal", Text(root.transform, "Final", ""));
+			Set(controller, "_subtitlesObj", Text(root.transform, "Subtitles", "A subtitle line about this long"));
+			Set(controller, "_touchToSkipObj", Text(root.transform, "TouchToSkip", "Touch to skip"));
+			Set(controller, "_pressAnyBtnToSkipObj", Text(root.transform, "PressAnyButtonToSkip", "Press any button to skip"));
+			CinematicAnimationBridge bridge = Set(root.transform.Find("Intro").gameObject.AddComponent<CinematicAnimationBridge>(), "_cinematicController", controller);
 			root.SetActive(true);
 			return bridge;
 		}
@@ -216,8 +209,8 @@ namespace Cydevex.Tests {
 				title.SetActive(false);
 				title.AddComponent<Camera>();
 				TouchToPlay touchToPlay = title.AddComponent<TouchToPlay>();
-				Serialized(touchToPlay, "_touchToPlayObj", Text(title.transform, "TouchToPlay", "Touch to play"));
-				Serialized(touchToPlay, "_pressAnyBtnToPlayObj", Text(title.transform, "PressAnyButtonToPlay", "Press any button to play"));
+				Set(touchToPlay, "_touchToPlayObj", Text(title.transform, "TouchToPlay", "Touch to play"));
+				Set(touchToPlay, "_pressAnyBtnToPlayObj", Text(title.transform, "PressAnyButtonToPlay", "Press any button to play"));
 				title.SetActive(true);
 			};
 			StartTests.Boot();
@@ -253,8 +246,8 @@ namespace Cydevex.Tests {
 			intro.SetActive(false);
 			intro.AddComponent<Camera>();
 			LevelIntroView view = intro.AddComponent<LevelIntroView>();
-			Serialized(view, "_levelNameTextMesh", Text(intro.transform, "LevelName", "Level 00").GetComponent<tk2dTextMesh>());
-			Serialized(view, "_chapterNameTextMesh", Text(intro.transform, "ChapterName", "[Chapter 0]").GetComponent<tk2dTextMesh>());
+			Set(view, "_levelNameTextMesh", Text(intro.transform, "LevelName", "Level 00").GetComponent<tk2dTextMesh>());
+			Set(view, "_chapterNameTextMesh", Text(intro.transform, "ChapterName", "[Chapter 0]").GetComponent<tk2dTextMesh>());
 			EngineLoop.Step();
 
 			LayerManager.Instance.AddLayerOnTop(intro, true, new LevelIdentification(2, 3));

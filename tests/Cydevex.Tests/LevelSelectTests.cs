@@ -48,21 +48,21 @@ namespace Cydevex.Tests {
 			for (int i = 1; i <= 2; i++) {
 				GameObject shortcut = Child(map, "LevelShortcut_" + i, i * 400 - 600, typeof(PausableBehaviour), typeof(BoxCollider));
 				shortcut.GetComponent<BoxCollider>().size = new Vector3(100, 100, 1);
-				Serialized(shortcut.AddComponent<LevelShortcut>(), "_levelIndex", i);
+				Set(shortcut.AddComponent<LevelShortcut>(), "_levelIndex", i);
 				Child(shortcut, "Sprite", 0, typeof(SpriteRenderer));
 				GameObject totem = Child(map, "TotemIcon_" + i, i * 400 - 600);
 				Child(totem, "Animator", 0, typeof(Animator), typeof(TotemIconAnimationBridge));
-				Serialized(totem.AddComponent<TotemIcon>(), "_levelIndex", i);
+				Set(totem.AddComponent<TotemIcon>(), "_levelIndex", i);
 			}
 			GameObject path = Child(map, "1_2", 0, typeof(PausableBehaviour));
 			Child(path, "Dot1", -100, typeof(PathDot));
 			Child(path, "Dot2", 100, typeof(PathDot));
-			Serialized(Serialized(path.AddComponent<Path>(), "_originLevelIndex", 1), "_destinationLevelIndex", 2);
+			Set(Set(path.AddComponent<Path>(), "_originLevelIndex", 1), "_destinationLevelIndex", 2);
 			GameObject whale = Child(map, "Whale", 0);
 			Child(whale, "Animator", 0, typeof(Animator), typeof(WhaleAnimationBridge));
-			Serialized(view, "_whale", whale.AddComponent<Whale>());
-			Serialized(view, "_fakeCameraMover", map);
-			Serialized(view, "_worldNumber", 1);
+			Set(view, "_whale", whale.AddComponent<Whale>());
+			Set(view, "_fakeCameraMover", map);
+			Set(view, "_worldNumber", 1);
 			root.SetActive(true);
 		}
 
@@ -220,8 +220,8 @@ namespace Cydevex.Tests {
 			hud.SetActive(false);
 			ControllerHUD controllerHud = hud.AddComponent<ControllerHUD>();
 			foreach (string field in new[] { "_joystickTransform", "_fixedJoystickTransform", "_fishJoystickTransform" })
-				Serialized(controllerHud, field, Child(hud, field, 0, typeof(RectTransform)).GetComponent<RectTransform>());
-			Serialized(Serialized(controllerHud, "_mobileControls", Child(hud, "MobileControls", 0)), "_pauseButton", Child(hud, "PauseButton", 0));
+				Set(controllerHud, field, Child(hud, field, 0, typeof(RectTransform)).GetComponent<RectTransform>());
+			Set(Set(controllerHud, "_mobileControls", Child(hud, "MobileControls", 0)), "_pauseButton", Child(hud, "PauseButton", 0));
 			hud.SetActive(true);
 			Input.SetKey(KeyCode.Escape, true);
 			EngineLoop.Step();
@@ -256,7 +256,7 @@ namespace Cydevex.Tests {
 				skip = Child(root, "SkipButton", 800, typeof(BoxCollider));
 				skip.GetComponent<BoxCollider>().size = new Vector3(200, 100, 1);
 				Child(root, "Animation", 0, typeof(CreditsAnimationBridge));
-				Serialized(Serialized(root.AddComponent<CreditsView>(), "_touchArea", touchArea), "_skipButton", skip);
+				Set(Set(root.AddComponent<CreditsView>(), "_touchArea", touchArea), "_skipButton", skip);
 				root.SetActive(true);
 			};
 			LoadingManager.LoadAnotherScene("Credits");

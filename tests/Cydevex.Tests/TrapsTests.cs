@@ -29,14 +29,6 @@ namespace Cydevex.Tests {
 	/// Traps, gates, switches, chests and props placed as a level scene holds them, around the fisher.
 	public class TrapsTests : EngineTest {
 		// The scene's serialized fields (name, value pairs; enums by name), set before the object wakes.
-		static T Set<T>(T target, params object[] pairs) {
-			for (int i = 0; i < pairs.Length; i += 2) {
-				FieldInfo f = null;
-				for (Type t = target.GetType(); f == null; t = t.BaseType) f = t.GetField((string)pairs[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				f.SetValue(target, pairs[i + 1] is string s && f.FieldType.IsEnum ? Enum.Parse(f.FieldType, s) : pairs[i + 1]);
-			}
-			return target;
-		}
 
 		// A scene object with its components; a root stays inactive (asleep) until the test has set its fields.
 		static GameObject Obj(string name, Transform parent, params Type[] components) {

@@ -22,15 +22,6 @@ namespace Cydevex.Tests {
 			return go.AddComponent<SpriteRenderer>();
 		}
 
-		/// Sets a serialized field as the scene file would.
-		static T Set<T>(T target, string field, object value) {
-			for (var type = target.GetType(); type != null; type = type.BaseType) {
-				FieldInfo f = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (f != null) { f.SetValue(target, value); return target; }
-			}
-			throw new System.MissingFieldException(field);
-		}
-
 		static AreaDefinition Area(int x, int width, string spawnAlias) {
 			var spawnPoint = Set(Set(new SimpleSpawnPoint(), "_alias", spawnAlias), "_position", new Vector3(100, 0, 100));
 			return new AreaDefinition(new AreaIdentification(x, x + width, 1, 3), new[] { spawnPoint }, null);
