@@ -80,7 +80,6 @@ namespace UnityEngine {
 		/// What the game's callbacks threw since the last Reset (Unity logs them and goes on).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		internal static void ReportException(Exception e) { Exceptions.Add(e); }
-		public static float FrameTime { get { return Time.sFrameDelta; } set { Time.sFrameDelta = value; } }
 
 		internal static void Write(string line) { if (Log != null) Log(line); else Console.WriteLine(line); }
 
@@ -114,7 +113,6 @@ namespace UnityEngine {
 			float dt = Time.sFrameDelta;
 			Time.sUnscaledTime += dt;
 			Time.sTime += dt * Time.timeScale;
-			Input.BeginFrame();
 			CallStarts();
 			sFixedAccumulator += dt * Time.timeScale;
 			while (sFixedAccumulator >= Time.fixedDeltaTime - 1e-6f) {

@@ -152,7 +152,6 @@ namespace UnityEngine {
 		public static void SetAxis(string axis, float value) { sAxes[axis] = value; }
 		public static void SetTouches(params Touch[] touches) { sTouches.Clear(); sTouches.AddRange(touches); }
 
-		internal static void BeginFrame() { }
 		internal static void EndFrame() {
 			sDown.Clear(); sUp.Clear();
 			Array.Clear(sMouseDown, 0, 3); Array.Clear(sMouseUp, 0, 3);
