@@ -186,6 +186,7 @@ namespace Rewired
         public bool GetAnyButtonUp()
         {
             foreach (var c in controllers.custom) foreach (var action in c.map.Values) Get(action);
+            foreach (var m in ReInput.keyboardMap) Get(m.actionId);
             bool any = false;
             foreach (var key in new List<object>(mActions.Keys)) { var a = Read(key); any |= !a.value && a.prev; }
             return any;

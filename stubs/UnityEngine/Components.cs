@@ -341,7 +341,8 @@ namespace UnityEngine {
 		public int value { get { return mMask; } set { mMask = value; } }
 		public static implicit operator int(LayerMask mask) { return mask.mMask; }
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { mMask = intVal }; }
-		static readonly string[] sNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+		// The layer names of the project's settings (Unity's TagManager), by number: Resources/TagManager.json.
+		static readonly string[] sNames = System.Text.Json.JsonSerializer.Deserialize<string[]>(System.IO.File.ReadAllText(System.IO.Path.Combine(Resources.Root, "TagManager.json")));
 		public static int NameToLayer(string layerName) { return Array.IndexOf(sNames, layerName); }
 		public static string LayerToName(int layer) { return layer >= 0 && layer < sNames.Length ? sNames[layer] : ""; }
 		public static int GetMask(params string[] layerNames) { return layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l); }

@@ -195,6 +195,17 @@ namespace Cydevex.Tests {
 			Assert.True(EngineLoop.RunUntil(() => !fisher.FishingRod.IsFishing, 300));
 			Assert.Same(fisher, arrived);
 			Assert.Equal(580f, fisher.Position.x, 0);
+
+			var wall = new GameObject("Wall", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("Scene") };
+			wall.transform.position = new Vector3(800, 0, 320);
+			wall.GetComponent<BoxCollider>().size = new Vector3(60, 200, 60);
+			CastRight(pad);
+			Hook hook = null;
+			Assert.True(EngineLoop.RunUntil(() => (hook = Object.FindObjectOfType<Hook>()) != null && Collide(hook, hook.transform.Find("SceneCollider").GetComponent<Collider>(), wall.GetComponent<Collider>()), 120));
+			Assert.Equal(HookMode.ReturningEmpty, hook.CurrentMode);
+			Assert.Null(hook.PulledElement);
+			Assert.True(EngineLoop.RunUntil(() => !fisher.FishingRod.IsFishing, 300));
+			Assert.Equal(580f, fisher.Position.x, 0);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 

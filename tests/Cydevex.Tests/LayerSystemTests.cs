@@ -200,8 +200,10 @@ namespace Cydevex.Tests {
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
-		[Fact]
-		public void TitleScreenTouchSignsInAndLoadsTheLevelSelect() {
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void TitleScreenTouchSignsInAndLoadsTheLevelSelect(bool keyboard) {
 			SaveManager.SetHasAlreadySeenIntroCinematic();
 			SceneManager.sceneLoaded += (scene, mode) => {
 				if (scene.name != "MainMenu") return;
@@ -218,7 +220,11 @@ namespace Cydevex.Tests {
 			EngineLoop.Step();
 			Assert.True(Social.localUser.authenticated);
 
-			Tap(CENTER);
+			if (keyboard) {
+				Input.SetKey(KeyCode.X, true);
+				EngineLoop.Step();
+				Input.SetKey(KeyCode.X, false);
+			} else Tap(CENTER);
 			Assert.True(StartTests.RunUntilLoaded(LevelNameManager.GetLevelSelectSceneName(1)));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
