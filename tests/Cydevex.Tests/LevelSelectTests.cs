@@ -175,7 +175,8 @@ namespace Cydevex.Tests {
 		}
 	
 		[Fact]
-		public void SettingsSliderSetsAndSavesTheMusicVolumeAndTheControlButtonCyclesTheJoystickType() {
+		public void SettingsTakeTheInputAloneSetTheVolumeAndJoystickTypeCloseOnEscapeAndOpenTheCredits() {
+			SaveManager.SetIsLevelUnlocked(new LevelIdentification(1, 2), true);
 			SaveManager.SetDisplayedDialogForLevelSelect(1, true);
 			BootIntoLevelSelect();
 			EngineLoop.Step();
@@ -195,12 +196,32 @@ namespace Cydevex.Tests {
 			EngineLoop.Step();
 			Assert.Equal(0f, SaveManager.GetMusicVolume());
 			Assert.Equal(8, settings.transform.Find("MusicSprite").GetComponent<tk2dSprite>().spriteId);
+			// The settings take the input alone: a tap on the slider over level 2, and RIGHT, leave the level select as it was.
+			Tap(new Vector3(1120, 560, 0));
+			Press(RewiredConsts.Action.RIGHT);
+			EngineLoop.RunSeconds(1f);
+			Assert.Equal(0.9f, SoundManager.MusicVolume, 3);
+			Assert.Equal(1, Object.FindObjectOfType<LevelSelectView>().SelectedLevelIndex);
+			Assert.Equal("LevelSelect_1", SceneManager.GetActiveScene().name);
 
 			Tap(new Vector3(1560, 540, 0));
 			Assert.Equal(TouchMovementControllerTypes.Free, SaveManager.GetCurrentTouchMovementControllerType());
 			Assert.Equal("SettingsControl012", settings.transform.Find("Right/ControlButton").GetComponent<tk2dSprite>().spriteName);
 			Tap(new Vector3(1560, 540, 0));
 			Assert.Equal(TouchMovementControllerTypes.Fixed, SaveManager.GetCurrentTouchMovementControllerType());
+
+			// Return with no pad does nothing, Escape closes; reopened, the credits button opens the credits.
+			foreach (KeyCode key in new[] { KeyCode.Return, KeyCode.Escape }) {
+				Input.SetKey(key, true);
+				EngineLoop.Step();
+				Input.SetKey(key, false);
+				EngineLoop.RunSeconds(1f);
+			}
+			Assert.False(peldador.Utils.LayerSystem.LayerManager.Instance.IsRegistered(settings));
+			Tap(new Vector3(1760, 970, 0));
+			EngineLoop.RunSeconds(1f);
+			Tap(new Vector3(360, 340, 0));
+			Assert.True(StartTests.RunUntilLoaded("Credits"));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
@@ -223,15 +244,22 @@ namespace Cydevex.Tests {
 				Set(controllerHud, field, Child(hud, field, 0, typeof(RectTransform)).GetComponent<RectTransform>());
 			Set(Set(controllerHud, "_mobileControls", Child(hud, "MobileControls", 0)), "_pauseButton", Child(hud, "PauseButton", 0));
 			hud.SetActive(true);
-			Input.SetKey(KeyCode.Escape, true);
-			EngineLoop.Step();
-			Input.SetKey(KeyCode.Escape, false);
-			EngineLoop.RunSeconds(1f);
+			void Escape() { Input.SetKey(KeyCode.Escape, true); EngineLoop.Step(); Input.SetKey(KeyCode.Escape, false); EngineLoop.RunSeconds(1f); }
+			Escape();
 			Assert.False(hud.GetComponent<EventSystem>().enabled);
 			Tap(new Vector3(560, 240, 0));
 			EngineLoop.RunSeconds(1f);
 			Assert.True(hud.GetComponent<EventSystem>().enabled);
-			Assert.Equal(new[] { true, false }, pauses);
+
+			// Escape, then PAUSE, opens the view once and closes it for good the second time.
+			Escape();
+			Escape();
+			Press(RewiredConsts.Action.PAUSE);
+			EngineLoop.RunSeconds(1f);
+			Press(RewiredConsts.Action.PAUSE);
+			EngineLoop.RunSeconds(1f);
+			Assert.True(hud.GetComponent<EventSystem>().enabled);
+			Assert.Equal(new[] { true, false, true, false, true, false }, pauses);
 
 			controllerHud.OnPauseClick();
 			EngineLoop.RunSeconds(1f);

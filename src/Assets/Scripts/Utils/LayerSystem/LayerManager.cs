@@ -155,7 +155,7 @@ namespace peldador.Utils.LayerSystem
             return new Vector3(0f, depth * YOffset, depth * ZOffset);
         }
 
-        public void AddLayerOnTop(GameObject layer, bool activateInput = false, object dataPack = null, bool immediately = false, bool unstacking = false, float? cameraDepth = null)
+        public void AddLayerOnTop(GameObject layer, bool activateInput = true, object dataPack = null, bool immediately = false, bool unstacking = false, float? cameraDepth = null)
         {
             float depth = cameraDepth ?? GetCurrentMaxDepth() + 1;
 
