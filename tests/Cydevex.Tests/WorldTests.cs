@@ -161,8 +161,8 @@ namespace Cydevex.Tests {
 		public void SwitchingAreaSleepsTheOldAreaWakesTheNewAndRestoresItsSnapshot() {
 			Animator first = Coast(600).GetComponentInChildren<Animator>();
 			Animator second = Coast(3200).GetComponentInChildren<Animator>();
-			AreaManager manager = TwoAreasLevel();
-			manager.InitializeInCurrentSpawnPoint();
+			MainCharacter fisher = EnterLevel(out SimpleFishEnemy armorfish);
+			AreaManager manager = AreaManager.Instance;
 
 			Area start = manager.CurrentArea, next = manager.GetNeighborhood(start.Identification)[0].Area;
 			Assert.Equal(Direction.East, manager.GetNeighborhood(start.Identification)[0].Direction);
@@ -172,25 +172,30 @@ namespace Cydevex.Tests {
 			Assert.False(second.enabled);
 			Assert.False(second.GetComponent<Renderer>().enabled);
 			first.Play("Elsewhere");
+			armorfish.OnCharacterHit(fisher.transform, fisher.SceneColliderContainer.Collider, 2, null, true, null);
+			Assert.False(armorfish.gameObject.activeSelf);
 
 			bool checkpoint = false;
 			manager.CurrentAreaSet += (sender, e) => checkpoint = e.ActivatedCheckpoint;
-			next.AwakeObjects();
-			start.SleepObjects(next);
-			manager.SetCurrentArea(next.Identification, true);
-			Assert.Same(next, manager.CurrentArea);
+			fisher.transform.position = new Vector3(2400, 0, 600);
+			Input.SetKey(KeyCode.RightArrow, true);
+			Assert.True(EngineLoop.RunUntil(() => manager.CurrentArea == next, 300));
+			Input.SetKey(KeyCode.RightArrow, false);
 			Assert.True(checkpoint);
 			Assert.Equal(1, LoadingManager.Checkpoint);
 			Assert.False(first.enabled);
 			Assert.True(second.enabled && second.GetComponent<Renderer>().enabled);
 			Assert.Equal("WaterCoast", second.CurrentState);
 
-			start.AwakeObjects();
-			next.SleepObjects(start);
-			manager.SetCurrentArea(start.Identification, true);
+			Input.SetKey(KeyCode.LeftArrow, true);
+			Assert.True(EngineLoop.RunUntil(() => manager.CurrentArea == start, 300));
+			Input.SetKey(KeyCode.LeftArrow, false);
 			Assert.False(checkpoint);
 			Assert.True(first.enabled);
 			Assert.Equal("WaterCoast", first.CurrentState);
+			Assert.True(armorfish.gameObject.activeSelf && !armorfish.IsDead);
+			Assert.Equal((new Vector3(1000, 0, 600), 2), (armorfish.Position, armorfish.CurrentLife));
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 
 		[Fact]

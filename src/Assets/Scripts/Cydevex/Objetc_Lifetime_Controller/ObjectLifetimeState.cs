@@ -1,5 +1,6 @@
 namespace peldador.Cydevex {
 	public enum ObjectLifetimeState {
+		None,
 		Slept,
 		Awoken,
 		Activated
