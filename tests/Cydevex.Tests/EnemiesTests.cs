@@ -6,6 +6,7 @@ using peldador.Cydevex.Characters;
 using peldador.Cydevex.Characters.Enemies;
 using peldador.Cydevex.Projectiles;
 using peldador.Cydevex.Sorting;
+using peldador.Cydevex.Weapons;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -45,6 +46,29 @@ namespace Cydevex.Tests {
 		}
 
 		static string State(Character character) { return (string)character.StateMachine.CurrentState; }
+
+		// The shielded enemy as a level scene holds it (the project has no prefab of it), its fields set before it wakes.
+		static RangedShieldedEnemy Shielded(float x, float z) {
+			var go = new GameObject("RangedShielded");
+			go.SetActive(false);
+			go.transform.position = new Vector3(x, 0, z);
+			GameObject Part(string name, params System.Type[] components) {
+				var part = new GameObject(name);
+				part.transform.SetParent(go.transform, false);
+				foreach (System.Type type in components) part.AddComponent(type);
+				return part;
+			}
+			Part("SceneCollider", typeof(BoxCollider), typeof(ColliderContainer));
+			Part("CombatCollider", typeof(BoxCollider), typeof(ColliderContainer));
+			Part("Body", typeof(Animator), typeof(SpriteRenderer), typeof(RangedShieldedAnimationBridge)).GetComponent<Animator>().runtimeAnimatorController =
+				new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "Walk" }, new AnimationClip { name = "Attack" } } };
+			go.AddComponent<AreaObjectLifetimeController>();
+			go.AddComponent<KnockbackReceiver>();
+			go.AddComponent<HookEvaluator>();
+			Set(go.AddComponent<RangedShieldedEnemy>(), "_mouth", Part("Mouth").transform, "_rockCollider", Part("Rock", typeof(BoxCollider)).GetComponent<BoxCollider>());
+			go.SetActive(true);
+			return go.GetComponent<RangedShieldedEnemy>();
+		}
 
 		// The rod's slash reaching the enemy, as FishingRodSlasher calls it.
 		bool Slash(Character enemy) { return enemy.OnCharacterHit(Fisher.transform, Fisher.FishingRod.Slasher.GetComponent<Collider>(), 1, null, true, null); }
@@ -126,6 +150,31 @@ namespace Cydevex.Tests {
 		}
 
 		[Fact]
+		public void ShieldedEnemyShieldsWhenTheFisherComesNearAndDropsItsShieldAndShootsOnceHeWalksAway() {
+			var enemy = Shielded(1000, 500);
+			Level(200, 500);
+			var bridge = enemy.GetComponentInChildren<RangedShieldedAnimationBridge>();
+			Fisher.Position = enemy.Position + new Vector3(-200, 0, 0);
+			EngineLoop.Step();
+			Assert.Equal("Shielding", State(enemy));
+			bridge.OnChangePoint();
+			bridge.OnFinishShielding();
+			Assert.False(Slash(enemy));
+			EngineLoop.RunSeconds(0.5f);
+			Assert.Equal("Shielding", State(enemy));
+
+			Fisher.Position = enemy.Position + new Vector3(-500, 0, 0);
+			EngineLoop.Step();
+			Assert.Equal("Unshielding", State(enemy));
+			bridge.OnChangePoint();
+			bridge.OnStartShielding();
+			Assert.True(EngineLoop.RunUntil(() => State(enemy) == "Attacking", 120));
+			bridge.OnAttack();
+			Assert.NotNull(Object.FindObjectOfType<RangedShieldedProjectile>());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
 		public void PufferfishInflatesNearTheFisherAndDeflectsASlashAndTheSpikerFiresFourSpikes() {
 			var puffer = Place<PufferfishEnemy>("Pufferfish", 900, 300);
 			var spiker = Place<SpikerPufferfishEnemy>("SpikerPufferfish", 900, 700);
@@ -188,6 +237,22 @@ namespace Cydevex.Tests {
 			EngineLoop.RunSeconds(3.5f);
 			Assert.False(Fisher.IsPoisoned);
 			Assert.NotEqual("Fleeing", State(jelly));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void KillingCampaignThreesPiranhaJellyfishAndSpikerUpToTheCountReportsItsKillsAchievementOnce() {
+			for (int enemy = 0; enemy < 3; enemy++) SaveManager.SetNumberOfKilledEnemiesInCampaign(3, enemy, 24);
+			var piranha = Place<PiranhaEnemy>("Piranha", 1100, 300);
+			var jelly = Place<JellyfishEnemy>("Jellyfish", 1100, 500);
+			var spiker = Place<SpikerPufferfishEnemy>("SpikerPufferfish", 1100, 700);
+			Level(100, 500);
+			piranha.OnCharacterHit(Fisher.transform, Fisher.SceneColliderContainer.Collider, 9, null, true, null);
+			jelly.OnCharacterHit(Fisher.transform, Fisher.SceneColliderContainer.Collider, 9, null, true, null);
+			Assert.Equal(2, Social.Reported.Count); // each death reports the enemy-killed achievement
+			spiker.OnCharacterHit(Fisher.transform, Fisher.SceneColliderContainer.Collider, 9, null, true, null);
+			Assert.Equal(4, Social.Reported.Count); // and the last one the campaign's kills
+			Assert.Equal(25, SaveManager.GetNumberOfKilledEnemiesInCampaign(3, 1));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}

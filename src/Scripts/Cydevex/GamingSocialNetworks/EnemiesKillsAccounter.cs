@@ -23,7 +23,7 @@ namespace peldador.Cydevex.GamingSocialNetwork
 			}
 		}
 
-		public static void Account(int campaign, int enemy = 0)
+		public static void Account(int campaign, int enemy)
 		{
 			int[] kills = sKillsByCampaign[campaign];
 			int killsToAchieve = Constants.ACHIEVEMENT_CAMPAIGN_KILLS[campaign];

@@ -196,6 +196,7 @@ namespace peldador.Cydevex.Characters.Enemies
                 if (this.IsVulnerable && squaredDistance <= squaredShieldActivationRange)
                 {
                     this.ChangeShieldedState(true);
+                    return;
                 }
                 else if (!this.IsVulnerable && squaredDistance > squaredShieldDeactivationRange)
                 {

@@ -155,7 +155,7 @@ namespace peldador.Cydevex.Characters.Enemies
             lParticle.Restart();
 
             SoundManager.PlayJellyDeath(transform.position);
-            EnemiesKillsAccounter.Account(3);
+            EnemiesKillsAccounter.Account(3, 1);
         }
 
         protected override bool OnAttack(Action hangUpAction)
