@@ -5,6 +5,7 @@ using peldador.Cydevex.CameraManagement;
 using peldador.Cydevex.Characters;
 using peldador.Cydevex.Characters.Enemies;
 using peldador.Cydevex.HookPullable;
+using peldador.Cydevex.Inventory;
 using peldador.Cydevex.Objects;
 using peldador.Cydevex.Weapons;
 using peldador.Cydevex.LevelManagement;
@@ -141,9 +142,12 @@ namespace Cydevex.Tests {
 		}
 
 		[Fact]
-		public void AttackSlashesTheRodAndTheSlashedEnemyTakesDamage() {
-			SimpleFishEnemy fish = null;
-			MainCharacter fisher = Level(() => fish = Place<SimpleFishEnemy>("Prefabs/Enemies/SimpleFish", new Vector3(250, 0, 320)));
+		public void AttackSlashesTheRodAndTheSlashedEnemyTakesDamageAndTheStunnerRodsShockwaveStunsAnEnemyInItsReach() {
+			SimpleFishEnemy fish = null, reached = null;
+			MainCharacter fisher = Level(() => {
+				fish = Place<SimpleFishEnemy>("Prefabs/Enemies/SimpleFish", new Vector3(250, 0, 320));
+				reached = Place<SimpleFishEnemy>("Prefabs/Enemies/SimpleFish", new Vector3(300, 0, 320));
+			});
 			int life = fish.CurrentLife;
 			FishingRodSlasher slasher = fisher.FishingRod.Slasher;
 
@@ -157,6 +161,14 @@ namespace Cydevex.Tests {
 			Assert.Equal("Damaged", fish.StateMachine.CurrentState.ToString());
 
 			Assert.True(EngineLoop.RunUntil(() => !slasher.IsSlashing, 60));
+
+			InventoryManager.Datasource.SelectedFishingRodSkin = FishingRodSkins.Stunner;
+			Press(KeyCode.Space);
+			Assert.True(EngineLoop.RunUntil(() => {
+				SlashEffect wave = Object.FindObjectOfType<SlashEffect>();
+				return wave != null && Touch(wave, wave.SceneCollider, reached.CombatColliderContainer.Collider);
+			}, 30));
+			Assert.True(EngineLoop.RunUntil(() => reached.StateMachine.CurrentState.ToString() == "Stunned", 60));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 

@@ -8,6 +8,7 @@ using peldador.Cydevex.CameraManagement;
 using peldador.Cydevex.Characters;
 using peldador.Cydevex.Effects;
 using peldador.Cydevex.Gates;
+using peldador.Cydevex.HookPullable;
 using peldador.Cydevex.Inventory.Skins;
 using peldador.Cydevex.Views;
 using peldador.Cydevex.Views.LayerSystemViews;
@@ -469,7 +470,7 @@ namespace Cydevex.Tests {
 		}
 
 		[Fact]
-		public void SlashedBushShakesASlashOnRockSparksAndAStatuePushedByTheFisherReportsPushingUntilItStops() {
+		public void TheFishersSlashShakesABushAndSparksARockAStatueHePushesReportsPushingAndPushingABoxCompletesTheTinyFishsObjective() {
 			Boot();
 			GameObject bush = AreaObject("Bush", 500, 500, typeof(BoxCollider));
 			Obj("Animation", bush.transform, typeof(Animator));
@@ -478,13 +479,22 @@ namespace Cydevex.Tests {
 			Obj("Collider", rock.transform, typeof(ColliderBroadcaster));
 			Live(rock).AddComponent<Rock>();
 			GameObject statue = Live(Obj("Statue", null, typeof(Rigidbody), typeof(BoxCollider), typeof(PushableStatue)));
+			GameObject spot = Obj("BoxSpot", null), box = Obj("Box", spot.transform, typeof(Rigidbody), typeof(BoxCollider));
+			Add<PushableBox>(box, "_tilemapColliderObj", Obj("TilemapCollider", box.transform, typeof(BoxCollider)));
+			var boxTarget = Add<TinyFishHighlightable_Box>(spot, "_highlightTriggerObject", Obj("HighlightTrigger", spot.transform, typeof(BoxCollider), typeof(ColliderBroadcaster)));
+			Live(spot);
 			MainCharacter fisher = Fisher(420, 800);
 			EnterLevel();
 
-			bush.SendMessage("OnTriggerEnter", Slash());
+			Transform slasher = fisher.FishingRod.Slasher.transform;
+			Input.SetKey(KeyCode.Space, true);
+			EngineLoop.Step();
+			Input.SetKey(KeyCode.Space, false);
+			EngineLoop.RunSeconds(0.12f);
+			bush.SendMessage("OnTriggerEnter", slasher.GetComponent<ColliderProjector>().CreatedCollider);
 			Assert.NotNull(Playing("Bush", "Shake"));
 			Assert.True(ParticlePlaying("BushHit"));
-			rock.GetComponentInChildren<ColliderBroadcaster>().SendMessage("OnCollisionEnter", new Collision(Slash()));
+			rock.GetComponentInChildren<ColliderBroadcaster>().SendMessage("OnCollisionEnter", new Collision(slasher.Find("SlashSceneCollider").GetComponent<Collider>()));
 			Assert.True(ParticlePlaying("StoneHit"));
 
 			int started = 0, stopped = 0;
@@ -498,6 +508,12 @@ namespace Cydevex.Tests {
 			statue.GetComponent<Rigidbody>().velocity = Vector3.zero;
 			EngineLoop.RunSeconds(0.2f);
 			Assert.Equal(1, stopped);
+
+			bool pushedEnough = false;
+			boxTarget.HighlightableObjectiveCompleted += (s, e) => pushedEnough = true;
+			box.SendMessage("OnCollisionEnter", new Collision(Body(fisher)));
+			Input.SetKey(KeyCode.RightArrow, true);
+			Assert.True(EngineLoop.RunUntil(() => { box.transform.position = fisher.Position + new Vector3(60, 0, 0); return pushedEnough; }, 120));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 

@@ -56,8 +56,9 @@ namespace Cydevex.Tests {
 			return go.AddComponent<WaterCoast>();
 		}
 
-		/// The level scene opened as the player opens it (its start object boots every system), its camera and sorter, its
-		/// areas and an armorfish in them, and the fisher that Level instantiates at the current spawn point.
+		/// The level scene opened as the player opens it (its start object boots every system), its camera (with the checkpoint
+		/// indicator, awake before the areas are set up) and sorter, its areas and an armorfish in them, and the fisher that Level
+		/// instantiates at the current spawn point.
 		static MainCharacter EnterLevel(out SimpleFishEnemy armorfish) {
 			SceneManager.SetActiveSceneName("Level_1_3");
 			new GameObject("Start").AddComponent<StartScript>();
@@ -68,6 +69,9 @@ namespace Cydevex.Tests {
 			new GameObject("Sorter").AddComponent<OrderInLayerSorter>();
 			armorfish = Object.Instantiate(Resources.Load<SimpleFishEnemy>("Prefabs/Enemies/SimpleFish"), new Vector3(1000, 0, 600), Quaternion.identity);
 			AreaManager manager = TwoAreasLevel();
+			var indicator = new GameObject("CheckpointIndicator", typeof(tk2dSprite), typeof(tk2dTextMesh));
+			indicator.transform.SetParent(camera.transform, false);
+			Set(indicator.AddComponent<CheckpointScreenIndicator>(), "_arabesco", indicator.GetComponent<tk2dSprite>(), "_text", indicator.GetComponent<tk2dTextMesh>());
 			manager.InitializeInCurrentSpawnPoint();
 			MainCharacter fisher = Object.Instantiate(Resources.Load<MainCharacter>("Prefabs/MainCharacter"));
 			fisher.transform.position = manager.CurrentArea.GetCurrentSpawnPoint().NormalizePosition(manager.CurrentArea);
@@ -116,7 +120,7 @@ namespace Cydevex.Tests {
 		}
 
 		[Fact]
-		public void TheCameraFollowsTheFisherInsideTheAreaBounds() {
+		public void TheCameraFollowsTheFisherInsideTheAreaBoundsAndEnteringACheckpointAreaShowsTheIndicator() {
 			MainCharacter fisher = EnterLevel(out _);
 			Transform camera = GameCamera.Instance.transform;
 			Assert.Equal(639.5f, camera.position.x, 1);
@@ -126,6 +130,11 @@ namespace Cydevex.Tests {
 			fisher.transform.position = new Vector3(2500, 0, 1000);
 			EngineLoop.RunSeconds(2f);
 			Assert.InRange(camera.position.x, 1919f, 1919.5f);
+			GameObject indicator = camera.Find("CheckpointIndicator").gameObject;
+			Assert.False(indicator.activeSelf);
+			Input.SetKey(KeyCode.RightArrow, true);
+			Assert.True(EngineLoop.RunUntil(() => indicator.activeSelf, 300));
+			Assert.Equal(1, LoadingManager.Checkpoint);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 

@@ -33,7 +33,7 @@ namespace peldador.Cydevex.Views
 		{
 			var camera = GetComponentInParent<Camera>();
 			mFinalLocalPosition = transform.localPosition;
-			AreaManager.Instance.CurrentAreaSet += HandleCurrentAreaSet;
+			FindObjectOfType<AreaManager>().CurrentAreaSet += HandleCurrentAreaSet;
 			gameObject.SetActive(false);
 
 			mInitialLocalPosition = new Vector3(mFinalLocalPosition.x, camera.orthographicSize, mFinalLocalPosition.z);

@@ -71,7 +71,7 @@ namespace peldador.Cydevex.PushableObject
             return false;
         }
 
-        private void FixedUpdate()
+        protected virtual void FixedUpdate()
         {
             if (!mIsBeingPushed)
             {

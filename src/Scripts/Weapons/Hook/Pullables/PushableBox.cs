@@ -20,8 +20,9 @@ namespace peldador.Cydevex.HookPullable
 			mOriginalRigidBodyYPosition = mRigidBody.position.y;
 		}
 
-		private void FixedUpdate()
+		protected override void FixedUpdate()
 		{
+			base.FixedUpdate();
 			mRigidBody.velocity = Vector3.zero;
 			mRigidBody.rotation = Quaternion.identity;
 			mRigidBody.MovePosition( new Vector3( mRigidBody.position.x, mOriginalRigidBodyYPosition, mRigidBody.position.z ) );
