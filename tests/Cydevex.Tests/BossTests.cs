@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using peldador.Cydevex;
 using peldador.Cydevex.AreaManagement;
@@ -185,43 +186,56 @@ namespace Cydevex.Tests {
 		}
 
 		[Fact]
-		public void ShamanShootsAtTheFisherAndItsConjuredAreaFollowsAndBlastsHim() {
+		public void ShamanWalksToAnotherPlaceShootsConjuresMultipliesItsSlashedCopyVanishesAndItsDeathBeatsTheLevel() {
+			Random.InitState(8);
 			BossScene<ShamanBossfightLevel>("ShamanBoss", "2_5");
 			var shaman = Object.FindObjectOfType<ShamanBoss>();
 			var bridge = shaman.GetComponentInChildren<ShamanBossAnimationBridge>();
 			MainCharacter fisher = MainCharacter.Instance;
-			int ended = 0;
-			shaman.ActionEnded += boss => ended++;
 			shaman.StartFight();
-			shaman.FireProjectiles(1);
-			EngineLoop.RunSeconds(2.9f);
-			Assert.Equal("Idle", shaman.StateMachine.CurrentState.ToString());
-			EngineLoop.RunSeconds(0.2f);
-			Assert.True(shaman.Animator.IsTriggerSet("RangedAttackBegin"));
-			bridge.OnFireProjectile();
+			Vector3 place = shaman.Position;
+			Assert.True(EngineLoop.RunUntil(() => shaman.Animator.IsTriggerSet("RangedAttackBegin"), 600));
+			Assert.True((shaman.Position - place).magnitude > 500);
+			for (int shots = 0; shots < 3; shots++) {
+				bridge.OnFireProjectile();
+				bridge.OnEndFiringProjectile();
+			}
 			var shot = Object.FindObjectOfType<ShamanBossProjectile>();
 			float distance = (shot.transform.position - fisher.Position).magnitude;
 			EngineLoop.RunSeconds(0.2f);
 			Assert.True((shot.transform.position - fisher.Position).magnitude < distance - 100);
 			shot.SendMessage("OnTriggerEnter", fisher.CombatColliderContainer.Collider);
 			Assert.Equal(3, fisher.CurrentLife);
-			bridge.OnEndFiringProjectile();
 			Assert.True(shaman.Animator.IsTriggerSet("RangedAttackEnd"));
 			bridge.OnEndFiringAllProjectiles();
-			Assert.Equal(1, ended);
 
-			shaman.MakeAreaAttack();
-			EngineLoop.RunSeconds(3.1f);
-			Assert.True(shaman.Animator.IsTriggerSet("Conjuring"));
+			Assert.True(EngineLoop.RunUntil(() => shaman.Animator.IsTriggerSet("Conjuring"), 600));
 			bridge.OnStartConjuring();
-			var area = Object.FindObjectOfType<ShamanBossAreaAttack>();
-			fisher.Position += new Vector3(100, 0, 0);
 			EngineLoop.RunSeconds(0.5f);
-			Assert.True(area.transform.position.x > fisher.Position.x - 50);
 			bridge.OnConjurationEffect();
 			Assert.Equal(2, fisher.CurrentLife);
 			bridge.OnEndConjuring();
-			Assert.Equal(2, ended);
+
+			Assert.True(EngineLoop.RunUntil(() => shaman.Animator.IsTriggerSet("Multiply"), 600));
+			Assert.Equal(shaman.CentralPosition, shaman.Position);
+			bridge.OnEndMultiplying();
+			EngineLoop.RunSeconds(1.1f);
+			ShamanBoss[] shamans = Object.FindObjectsOfType<ShamanBoss>();
+			Assert.Equal(3, shamans.Count(boss => boss.IsCopy));
+			Assert.All(shamans, boss => Assert.Equal(900f, (boss.Position - shaman.CentralPosition).magnitude, 1));
+			Assert.Equal(4, shamans.Select(boss => boss.Position).Distinct().Count());
+			ShamanBoss copy = shamans.First(boss => boss.IsCopy);
+			Rewired.ReInput.players.GetPlayer(0).SetButton(RewiredConsts.Action.ATTACK_BUTTON, true);
+			EngineLoop.RunSeconds(0.15f);
+			fisher.FishingRod.Slasher.SendMessage("OnTriggerEnter", copy.CombatColliderContainer.Collider);
+			Assert.True(copy.Animator.IsTriggerSet("Disappear"));
+			copy.GetComponentInChildren<ShamanBossAnimationBridge>().OnEndDisappearing();
+			EngineLoop.Step();
+			Assert.Equal(2, Object.FindObjectsOfType<ShamanBoss>().Count(boss => boss.IsCopy));
+
+			((Character)shaman).OnCharacterHit(fisher.transform, fisher.CombatColliderContainer.Collider, 30);
+			Assert.True(shamans.Where(boss => boss.IsCopy && boss != copy).All(boss => boss.Animator.IsTriggerSet("Disappear")));
+			Assert.True(SaveManager.IsLevelBeaten(new LevelIdentification(2, 5)));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 

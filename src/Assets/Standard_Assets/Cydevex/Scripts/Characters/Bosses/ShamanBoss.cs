@@ -319,6 +319,7 @@ namespace peldador.Cydevex.Characters.Bosses
 		protected override void StartFightInternally()
 		{
 			ForcePlayIdleAnimation();
+			new ShamanBossManager(this).Start();
 		}
 
 		protected override void OnEndDying()
