@@ -261,8 +261,18 @@ namespace Cydevex.Tests {
 			Assert.True(hud.GetComponent<EventSystem>().enabled);
 			Assert.Equal(new[] { true, false, true, false, true, false }, pauses);
 
+			// With a pad, DOWN from the effects slider selects the music slider: LEFT and RIGHT move the music by 0.1, COMMIT keeps the view.
+			Rewired.ReInput.Connect(new Rewired.Joystick("Gamepad"));
 			controllerHud.OnPauseClick();
 			EngineLoop.RunSeconds(1f);
+			Press(RewiredConsts.Action.DOWN);
+			Press(RewiredConsts.Action.LEFT);
+			Assert.Equal(0.9f, SoundManager.MusicVolume, 3);
+			Press(RewiredConsts.Action.RIGHT);
+			Assert.Equal(1f, SoundManager.MusicVolume, 3);
+			Press(RewiredConsts.Action.COMMIT);
+			EngineLoop.RunSeconds(1f);
+			Assert.True(peldador.Utils.LayerSystem.LayerManager.Instance.IsRegistered(Object.FindObjectOfType<PauseView>()));
 			Tap(new Vector3(1360, 240, 0));
 			Assert.True(StartTests.RunUntilLoaded("LevelSelect_2"));
 			Assert.Empty(EngineLoop.Exceptions);

@@ -134,12 +134,18 @@ namespace peldador.Utils.LayerSystem
 
         public bool GetInputStateOnComponent(string componentName)
         {
-            return mButtonActions.ContainsKey(componentName) && mButtonActions[componentName].Enabled;
+            ButtonAction buttonAction;
+            return !mButtonActions.TryGetValue(componentName, out buttonAction) || buttonAction.Enabled;
         }
 
         public void InvokeButtonAction(string componentName, InputManager.TouchPhases touchPhase, GameObject component)
         {
-            ButtonAction buttonAction = mButtonActions[componentName];
+            ButtonAction buttonAction;
+
+            if (!mButtonActions.TryGetValue(componentName, out buttonAction))
+            {
+                return;
+            }
 
             if (touchPhase == InputManager.TouchPhases.Began)
             {
@@ -171,7 +177,7 @@ namespace peldador.Utils.LayerSystem
 
                 for (Transform hitTransform = hit.collider.transform; button == null && hitTransform != this.transform; hitTransform = hitTransform.parent)
                 {
-                    if (GetInputStateOnComponent(hitTransform.name))
+                    if (mButtonActions.ContainsKey(hitTransform.name) && GetInputStateOnComponent(hitTransform.name))
                     {
                         button = hitTransform.gameObject;
                     }
