@@ -160,7 +160,7 @@ namespace peldador.Cydevex.Views.LayerSystemViews
 
             if (removing)
             {
-                if (mSelectedItemCard.ItemValue != mInitialySelectedItemValue)
+                if (!object.Equals(mSelectedItemCard.ItemValue, mInitialySelectedItemValue))
                 {
                     mDatapack.SelectedItemChangedAction.Invoke();
                 }
@@ -245,6 +245,7 @@ namespace peldador.Cydevex.Views.LayerSystemViews
                 if (itemSelected)
                 {
                     SelectItem(itemCard, false);
+                    mInitialySelectedItemValue = itemCard.ItemValue;
 
                     StartingIndex = i + 1;
                 }
