@@ -106,6 +106,10 @@ namespace peldador.Utils
         {
             float total = this.mKeyTimes[this.mKeyTimes.Length - 1]; 
             this.mElapsedTime = percent * total;
+            this.mCurrentIndex = 0;
+            this.mCurrentTargetTime = this.mKeyTimes[0];
+            this.mCurrentFromValue = this.mInitialValue;
+            this.mCurrentToValue = this.mKeyValues[0];
 
             while (this.mElapsedTime >= this.mCurrentTargetTime && this.mCurrentIndex < this.mKeyTimes.Length - 1)
             {
