@@ -368,6 +368,13 @@ namespace Cydevex.Tests {
 			foot.transform.position = new Vector3(1000, 0, 1000);
 			EngineLoop.RunSeconds(2f);
 			Assert.Equal(2, Flying<FireballTrapProjectile>().Length);
+
+			Press(pad, foot);
+			EngineLoop.Step();
+			Assert.True(remote.GetComponent<Warnable>().GetClearState());
+			Object.Destroy(foot.gameObject);
+			EngineLoop.RunSeconds(0.1f);
+			Assert.False(remote.GetComponent<Warnable>().GetClearState());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 

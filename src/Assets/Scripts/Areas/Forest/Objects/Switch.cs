@@ -122,7 +122,7 @@ namespace peldador.Cydevex.Objects
 
                 foreach (var current in mCollidersOnTop)
                 {
-                    if (!bounds.IntersectsXAndZOnly(current.bounds))
+                    if (current == null || !bounds.IntersectsXAndZOnly(current.bounds))
                     {
                         toRemove.Add(current);
                     }
