@@ -259,6 +259,11 @@ namespace peldador.Cydevex.Characters.Enemies
 		{
 			base.OnDestroy ();
 			this.StopSchedules ();
+
+			if (MainCharacter.Instance != null)
+			{
+				MainCharacter.Instance.FishingRod.HookCreated -= OnHookCreated;
+			}
 		}
 
 		protected override void OnDeath()
