@@ -97,15 +97,15 @@ namespace peldador.Cydevex.Collisions
             {
                 float deltaX = potentialColliderPosition.x - origin.x;
                 float deltaZ = potentialColliderPosition.z - origin.z;
-                if (hitX)
+                float stepsToX = hitX ? deltaX / direction.x : float.MaxValue;
+                float stepsToZ = hitZ ? deltaZ / direction.z : float.MaxValue;
+                if (stepsToX <= stepsToZ)
                 {
-                    float stepsToX = deltaX / direction.x;
                     float offsetZ = stepsToX * direction.z;
                     potentialColliderPosition.z = origin.z + offsetZ;
                 }
-                if (hitZ)
+                else
                 {
-                    float stepsToZ = deltaZ / direction.z;
                     float offsetX = stepsToZ * direction.x;
                     potentialColliderPosition.x = origin.x + offsetX;
                 }
