@@ -536,6 +536,7 @@ namespace Cydevex.Tests {
 			GameObject fish = Obj("SwimmingFish", null);
 			Obj("Body", fish.transform, typeof(Animator)).transform.rotation = Quaternion.Euler(0, 0, 90);
 			Add<SwimmingFish>(Live(fish), "_movementSpeed", 100f);
+			GameObject rock = Live(AreaObject("Rock", 800, 500));
 			Assert.Null(Playing("WaterDecal", "DecalAnimation"));
 
 			EnterLevel();
@@ -547,6 +548,7 @@ namespace Cydevex.Tests {
 			Assert.NotNull(Playing("SeaWave", "Wave"));
 			Assert.NotNull(Playing("SwimmingFish", "SwimmingFish"));
 			Assert.InRange(fish.transform.position.x, 95f, 105f);
+			Assert.Equal(ObjectLifetimeState.Activated, rock.GetComponent<AreaObjectLifetimeController>().CurrentState);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}

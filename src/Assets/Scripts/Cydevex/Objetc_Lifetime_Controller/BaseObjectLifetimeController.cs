@@ -45,7 +45,7 @@ namespace peldador.Cydevex {
 				}
 
 				this._mCurrentState = ObjectLifetimeState.Awoken;
-				OnAwake();
+				if (OnAwake != null) OnAwake();
 			}
 		}
 
@@ -55,14 +55,14 @@ namespace peldador.Cydevex {
 			}
 			if (this._mCurrentState == ObjectLifetimeState.Awoken) {
 				this._mCurrentState = ObjectLifetimeState.Activated;
-				OnActivate();
+				if (OnActivate != null) OnActivate();
 			}
 		}
 
 		public void InvokeOnSleep() {
 			if (this._mCurrentState >= ObjectLifetimeState.Awoken || this._mCurrentState == default(ObjectLifetimeState)) {
 				this._mCurrentState = ObjectLifetimeState.Slept;
-				OnSleep();
+				if (OnSleep != null) OnSleep();
 				foreach (var rendererAssociatedEnableState in mOriginalStateOfRenderers) {
 					Renderer renderer = rendererAssociatedEnableState.Key;
 					renderer.enabled = false;
