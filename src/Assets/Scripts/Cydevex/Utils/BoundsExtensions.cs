@@ -23,13 +23,13 @@ namespace peldador.Cydevex {
 
 			if (bounds.center.x > other.center.x) {
 				vFirstComparison = bounds.center.x - other.min.x;
-			} else if (bounds.center.x < other.center.x) {
+			} else {
 				vFirstComparison = other.max.x - bounds.center.x;
 			}
 
 			if(bounds.center.z > other.center.z) {
 				vSecondComparison = bounds.center.z - other.min.z;
-			} else if (bounds.center.z < other.center.z) {
+			} else {
 				vSecondComparison = other.max.z - bounds.center.z;
 			}
 
