@@ -20,6 +20,7 @@ namespace peldador.Utils
                     isStatic = true
                 };
                 UnityEngine.Object.DontDestroyOnLoad(go);
+                mObjectCreated = true;
             }
         }
 
