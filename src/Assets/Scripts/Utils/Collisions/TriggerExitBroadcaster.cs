@@ -30,7 +30,7 @@ namespace peldador.Utils.Collisions
         {
             foreach (var collider in new List<Collider>(mEnteredColliders))
             {
-                if (!collider.enabled)
+                if (collider == null || !collider.enabled)
                 {
                     RemoveEnteredCollider(collider);
                 }
