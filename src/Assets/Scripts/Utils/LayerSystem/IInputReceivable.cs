@@ -159,7 +159,11 @@ namespace peldador.Utils.LayerSystem
 
         private GameObject GetButtonAt(Vector3 screenPosition, out RaycastHit scrollingAreaHit)
         {
-            Camera camera = this.GetComponent<Camera>() ?? Camera.main;
+            Camera camera = this.GetComponent<Camera>();
+            if (camera == null)
+            {
+                camera = Camera.main;
+            }
             GameObject button = null;
             scrollingAreaHit = default(RaycastHit);
 
