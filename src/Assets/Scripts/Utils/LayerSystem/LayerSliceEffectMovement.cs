@@ -28,6 +28,7 @@ namespace peldador.Utils.LayerSystem
         public bool Firula = false;
         private float mShakeTime;
         private bool mOriginalFirulaValue;
+        private bool mOriginalFirulaSaved;
 
         private float mElapsedTime;
         private float mWidth;
@@ -45,7 +46,11 @@ namespace peldador.Utils.LayerSystem
 
         protected override void CustomInit(bool removing)
         {
-            mOriginalFirulaValue = Firula;
+            if (!mOriginalFirulaSaved)
+            {
+                mOriginalFirulaValue = Firula;
+                mOriginalFirulaSaved = true;
+            }
             
             Camera cam = this.transform.parent.GetComponent<Camera>();
 
