@@ -79,7 +79,10 @@ namespace peldador.Utils.Pause
 					}
 					else if (tempComponent is ParticleSystem)
 					{
-						mPausedParticleSystems.Add((ParticleSystem)tempComponent);
+						if (((ParticleSystem)tempComponent).isPlaying)
+						{
+							mPausedParticleSystems.Add((ParticleSystem)tempComponent);
+						}
 					}
 					else
 					{
@@ -87,7 +90,7 @@ namespace peldador.Utils.Pause
 						{
 							var type = pair.Key;
 							var componentType = tempComponent.GetType();
-							if (componentType.IsAssignableFrom(type))
+							if (type.IsAssignableFrom(componentType))
 							{
 								mPausedGenericComponents[type].Add(tempComponent);
 							}
@@ -185,9 +188,8 @@ namespace peldador.Utils.Pause
 				if (isPaused)
 				{
 					mTrailRendererTimeCache.Add(trail, trail.time);
+					trail.time = float.PositiveInfinity;
 				}
-
-				trail.time = float.PositiveInfinity;
 
 				if (!isPaused)
 				{
