@@ -173,6 +173,7 @@ namespace Cydevex.Tests {
 
 		[Fact]
 		public void FinalBossDeathGoesToTheEndingCinematic() {
+			GameConfigurations.Instance.MuteMusic = true;
 			BossScene<CydevexBossfightLevel>("CydevexBossArena", "3_5");
 			Character boss = Object.FindObjectOfType<CydevexBoss>();
 			boss.GetComponentInChildren<CydevexBossAnimationBridge>().OnIntroActivateCentralTrapGroup();

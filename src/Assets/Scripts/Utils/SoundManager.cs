@@ -1252,6 +1252,8 @@ namespace peldador.Cydevex
 
 		public static void PlayBossBGM()
 		{
+			StopEventInstance(ref mBGMEventInstance);
+
 			if (GameConfigurations.Instance.MuteMusic == false)
 			{
 				mBGMEventInstance = RuntimeManager.CreateInstance(mEventGUIDList["event:/BGM/BGM_BOSS"]);
@@ -1724,7 +1726,7 @@ namespace peldador.Cydevex
 			PlayOneShot("event:/BLOWFISHBOSS/BS_BLW_DYING", position);
 
 			GetEventInstance(eLoopingSoundsIDs.BlwBossLoop).stop(STOP_MODE.ALLOWFADEOUT);
-			mBGMEventInstance.stop(STOP_MODE.ALLOWFADEOUT);
+			StopEventInstance(ref mBGMEventInstance, STOP_MODE.ALLOWFADEOUT);
 		}
 
 		public static void BlwAttack02Pre(Vector3 position)
@@ -1877,7 +1879,7 @@ namespace peldador.Cydevex
 		public static void ShmDying(Vector3 position)
 		{
 			PlayPausableOneShot("event:/SHAMANBOSS/BS_SHM_DYING", position);
-			mBGMEventInstance.stop(STOP_MODE.ALLOWFADEOUT);
+			StopEventInstance(ref mBGMEventInstance, STOP_MODE.ALLOWFADEOUT);
 			GetEventInstance(eLoopingSoundsIDs.ShmBossLoop).stop(STOP_MODE.ALLOWFADEOUT);
 			GetEventInstance(eLoopingSoundsIDs.ShmBossMove).stop(STOP_MODE.ALLOWFADEOUT);
 		}
@@ -1979,7 +1981,7 @@ namespace peldador.Cydevex
 
 		public static void SkyDeath()
 		{
-			mBGMEventInstance.stop(STOP_MODE.ALLOWFADEOUT);
+			StopEventInstance(ref mBGMEventInstance, STOP_MODE.ALLOWFADEOUT);
 			PlayPausableOneShot("event:/CYDEVEXBOSS/BS_SKY_DEATH");
 		}
 		#endregion
