@@ -41,12 +41,12 @@ namespace peldador.Utils
 
         private LocalizedSessionSerializable GetSession(string session)
         {
-            return mLocalizationFile.Sessions.First(lSession => lSession.Name.Equals(session));
+            return mLocalizationFile.Sessions.FirstOrDefault(lSession => lSession.Name.Equals(session));
         }
 
         private TranslationSerializable GetTranslation(LocalizedSessionSerializable session, string key)
         {
-            return session.Translations.First(translation => translation.Name.Equals(key));
+            return session.Translations.FirstOrDefault(translation => translation.Name.Equals(key));
         }
 
         public override bool ContainsSession(string session)
