@@ -98,6 +98,10 @@ namespace peldador.Cydevex.Views.LevelSelect
         /// <param name="levelIndex">The target level index.</param>
         public void GoTo(int levelIndex, bool isFastTravel)
         {
+            if (this.mCurrentDirection == 0 && !this.IsTravelling && levelIndex == this.CurrentLevelIndex)
+            {
+                return;
+            }
             var levelsDifference = Mathf.Abs(this.CurrentLevelIndex - levelIndex);
             this.mCurrentWhaleVelocity = isFastTravel ? WHALE_FAST_TRAVEL_VELOCITY : (Mathf.Max(1.0f, (float)levelsDifference / 2.0f) * WHALE_VELOCITY);
             this.mLevelShortcutPath = new Queue<int>();
