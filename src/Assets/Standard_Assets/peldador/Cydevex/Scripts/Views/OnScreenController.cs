@@ -132,14 +132,14 @@ namespace peldador.Cydevex.Views
 
 		public static void StopCastButtonTutorialAnim() {
 			if (sController != null) {
-				Animator anim = sController.mCastButton.GetComponentInChildren<Animator>();
+				Animator anim = sController.mCastButton.GetComponentInChildren<Animator>(true);
 				anim.gameObject.SetActive(false);
 			}
 		}
 
 		public static void StopAttackButtonTutorialAnim() {
 			if (sController != null) {
-				Animator anim = sController.mAttackButton.GetComponentInChildren<Animator>();
+				Animator anim = sController.mAttackButton.GetComponentInChildren<Animator>(true);
 				anim.gameObject.SetActive(false);
 			}
 		}
@@ -177,7 +177,10 @@ namespace peldador.Cydevex.Views
                     VisibilityChanged(false);
                 }
 
-                sController.gameObject.SetActive(false);
+                if (sController != null)
+                {
+                    sController.gameObject.SetActive(false);
+                }
             }
         }
 
