@@ -144,6 +144,9 @@ namespace Cydevex.Tests {
 			Tap(800, 450);
 			Assert.Equal("Disguise", Child(categories, "MainCharacterSkinButton/Title").GetComponent<tk2dTextMesh>().text);
 			Assert.False(Child(categories, "MainCharacterSkinButton/NewAdviseIcon").activeSelf);
+			Press(RewiredConsts.Action.COMMIT);
+			Assert.True(Object.FindObjectOfType<ItemsView>().gameObject.activeInHierarchy);
+			Tap(800, 450);
 			Tap(800, -450);
 			Assert.Equal(MainCharacterSkins.Disguise, SaveManager.GetSelectedMainCharacterSkin());
 			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "1_3", 600));

@@ -189,7 +189,10 @@ namespace peldador.Cydevex.Views
             SelectableItem currentItem = mSelectableItems[CurrentSelectedIndex];
             mInputReceivable.InvokeButtonAction(currentItem.name, InputManager.TouchPhases.Ended, currentItem.gameObject);
 
-            mFlyingSelector.PlaySelectAnimation();
+            if (_mIsShowingSelector)
+            {
+                mFlyingSelector.PlaySelectAnimation();
+            }
         }
 
         private int GetLesserIndex()
