@@ -1,5 +1,5 @@
 // Stand-in for Unity's services: Debug (to the console), Application, Screen, PlayerPrefs (in memory, Save() to one
-// file), Input (state set by the host), SceneManager (names only: engine scenes are not written), Social (plain sign-in and
+// file), JsonUtility, Input (state set by the host), SceneManager (names only: engine scenes are not written), Social (plain sign-in and
 // achievements: sign-in succeeds, reports are recorded) and the attributes.
 using System;
 using System.Collections.Generic;
@@ -103,6 +103,17 @@ namespace UnityEngine {
 		public static void Save() {
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(File_)));
 			File.WriteAllText(File_, JsonSerializer.Serialize(Values));
+		}
+	}
+
+	/// Unity's JsonUtility for plain objects: their public fields, through System.Text.Json.
+	public static class JsonUtility {
+		static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true };
+		public static string ToJson(object obj) { return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), Options); }
+		public static void FromJsonOverwrite(string json, object objectToOverwrite) {
+			object read = JsonSerializer.Deserialize(json, objectToOverwrite.GetType(), Options);
+			foreach (var field in objectToOverwrite.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+				field.SetValue(objectToOverwrite, field.GetValue(read));
 		}
 	}
 

@@ -18,7 +18,7 @@ namespace peldador.Cydevex.Snapshots
 
         public void Recover()
         {
-            mVariable = mOriginalValue;
+            JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(mOriginalValue), mVariable);
         }
     }
 }
