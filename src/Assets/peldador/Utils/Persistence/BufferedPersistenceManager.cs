@@ -140,13 +140,15 @@ namespace peldador.Utils.Persistence
                 mGotKeysAndValues.Remove(key);
                 mKeysAndTypes.Remove(key);
             }
+            mGotKeysAndValues.Clear();
+            mKeysAndTypes.Clear();
 
             base.DeleteAll();
         }
 
         public override bool HasKey(string key)
         {
-            if (mGotKeysAndValues.ContainsKey(key))
+            if (mSettedKeysAndValues.ContainsKey(key))
             {
                 return true;
             }
