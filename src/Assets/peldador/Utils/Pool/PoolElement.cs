@@ -49,7 +49,7 @@ namespace peldador.Utils
 
         public void OnPoolElementActionFinished()
         {
-            PoolElementActionFinished(this);
+            if (PoolElementActionFinished != null) PoolElementActionFinished(this);
         }
 
         #endregion
