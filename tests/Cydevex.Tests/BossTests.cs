@@ -251,7 +251,7 @@ namespace Cydevex.Tests {
 			EngineLoop.RunSeconds(3f);
 			Assert.Equal(Color.white, centerSpike.color);
 			Assert.Equal(0f, boss.transform.parent.Find("TrapGroup1/Trap/Spike").GetComponent<SpriteRenderer>().color.a);
-			Random.InitState(2);
+			Random.InitState(306);
 			boss.StartFight();
 			EngineLoop.Step();
 			Assert.True(boss.Animator.IsTriggerSet("SuperRayStart"));

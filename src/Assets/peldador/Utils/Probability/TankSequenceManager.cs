@@ -103,7 +103,13 @@ namespace peldador.Utils.Probability
                 }
             }
 
-            unorderedList.Sort((object object1, object object2) => UnityEngine.Random.Range(-1, 2));
+            for (int i = unorderedList.Count - 1; i > 0; --i)
+            {
+                var j = UnityEngine.Random.Range(0, i + 1);
+                var temp = unorderedList[i];
+                unorderedList[i] = unorderedList[j];
+                unorderedList[j] = temp;
+            }
 
             foreach (var element in unorderedList)
             {
