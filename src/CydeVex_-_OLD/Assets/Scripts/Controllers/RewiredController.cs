@@ -217,7 +217,7 @@ namespace peldador.Cydevex.Controllers
                     return mPlayer.GetButtonUp(RewiredConsts.Action.SETTINGS);
 
                 case "X_TO_PLAY":
-                    return mPlayer.GetButtonDown(RewiredConsts.Action.X_TO_PLAY);
+                    return mPlayer.GetButtonUp(RewiredConsts.Action.X_TO_PLAY);
             }
 
             return false;
