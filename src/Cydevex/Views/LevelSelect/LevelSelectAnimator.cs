@@ -31,7 +31,9 @@ namespace peldador.Cydevex.Views.LevelSelect
 		private void OnAnimationsEnded()
 		{
 			_mIsRunning = false;
-			AnimationsEnded();
+			Action handler = AnimationsEnded;
+			if(handler != null)
+				handler();
 		}
 		
 		private void TryScheduleNextAnimation()
