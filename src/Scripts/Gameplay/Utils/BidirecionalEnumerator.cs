@@ -11,6 +11,7 @@ namespace peldador.Utils
         public BidirecionalEnumerator (IEnumerable<T> items)
         {
             mArray = items.ToArray ();
+            Reset ();
         }
 
         #region methods
