@@ -24,6 +24,9 @@ namespace peldador.Utils
 
             foreach (var searchedComponent in component.GetComponentsInParent<T>())
             {
+                Component found = searchedComponent as Component;
+                if (found != null && found.gameObject == component.gameObject)
+                    continue;
                 yield return searchedComponent;
             }
 
