@@ -246,7 +246,11 @@ namespace peldador.Utils.LayerSystem
                 transform.localPosition = new Vector3(HorizontalScrollEnabled ? translatedLocalPosition.x + horizontalAtenuatedOverflow : transform.localPosition.x, VerticalScrollEnabled ? translatedLocalPosition.y + verticalAtenuatedOverflow : transform.localPosition.y, transform.localPosition.z);
             }
 
-            if (mTimePositionArray.Count > 0)
+            if (mTimePositionArray.Count == 0)
+            {
+                mTimePositionArray.Add(new KeyValuePair<float, Vector3>(mElapsed, position));
+            }
+            else
             {
                 bool isVerticalChanges = VerticalScrollEnabled && !mTimePositionArray[mTimePositionArray.Count - 1].Value.y.Aproximate(position.y, 0.001f);
                 bool isHorizontalChanges = HorizontalScrollEnabled && !mTimePositionArray[mTimePositionArray.Count - 1].Value.x.Aproximate(position.x, 0.001f);
