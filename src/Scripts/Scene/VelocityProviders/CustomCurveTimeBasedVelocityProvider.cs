@@ -29,7 +29,7 @@ namespace peldador.Cydevex.VelocityProviders {
 
             Vector3 direction = _mDestinationPosition - initialPosition;
 
-            mDistance = direction.magnitude;
+            mDistance = new Vector3(direction.x, 0f, direction.z).magnitude;
             mNormalizedDirection = direction.NormalizedIgnoringY();
             mCurrentTime = 0;
             mTotalTime = time;
