@@ -927,7 +927,7 @@ namespace peldador.Utils
 				return 0;
 			}
 
-			int middleIndex = (int) Math.Ceiling((float) count/2);
+			int middleIndex = count/2;
 			return middleIndex;
 		}
 		public static TSource Middle<TSource>(this IEnumerable<TSource> collection)
