@@ -317,7 +317,7 @@ namespace peldador.Cydevex.Weapons
 
 			// Collision test.
 			Collider[] overlappedColliders = Physics.OverlapBox(position, 
-				testColliderSize, 
+				testColliderSize * 0.5f, 
 				Quaternion.identity, mPullTestMask, QueryTriggerInteraction.Ignore);
 			if (overlappedColliders.Length > 0)
 			{
