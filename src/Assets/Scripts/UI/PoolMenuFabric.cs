@@ -41,8 +41,8 @@ namespace peldador.Utils
 		public void Destroy(BaseMenuBehaviour menu)
 		{
 			//colocar no pool
-			PoolElement image = menu.GetComponent<PoolElement>();
-			image.OnPoolElementActionFinished();
+			PoolElement poolElement = menu.GetComponent<PoolElement>();
+			poolElement.OnPoolElementActionFinished();
 		}
 	}
 }

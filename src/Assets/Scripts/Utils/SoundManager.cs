@@ -1067,7 +1067,7 @@ namespace peldador.Cydevex
 
 		private static void UpdateAndClearPausableList()
 		{
-			PLAYBACK_STATE junkState = PLAYBACK_STATE.STARTING;
+			PLAYBACK_STATE playbackState = PLAYBACK_STATE.STARTING;
 
 			for (int i = 0; i < mPausableEvents.Count; ++i)
 			{
@@ -1078,10 +1078,10 @@ namespace peldador.Cydevex
 					continue;
 				}
 
-				mPausableEvents[i].getPlaybackState (out junkState);
+				mPausableEvents[i].getPlaybackState (out playbackState);
 
 				// Remoce stopped instances
-				if (junkState == PLAYBACK_STATE.STOPPED) 
+				if (playbackState == PLAYBACK_STATE.STOPPED) 
 				{
 					mPausableEvents.RemoveAt (i);
 				}

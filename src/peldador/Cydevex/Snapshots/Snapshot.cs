@@ -24,9 +24,9 @@ namespace peldador.Cydevex.Snapshots
 
         public void RemoveFirstModule <T>() where T: ISnapshotModule
 		{
-			var lSnapshotRoleDescendantText = mModules.First(lModule => lModule is T);
+			var lModuleToRemove = mModules.First(lModule => lModule is T);
 			
-			mModules.Remove(lSnapshotRoleDescendantText);
+			mModules.Remove(lModuleToRemove);
 		}
         
         public void Recover()

@@ -28,12 +28,12 @@ namespace peldador.Utils.LayerSystem
             minY = minX = float.PositiveInfinity;
             GetComponentsInChildren<MeshRenderer>().ForEach(meshRenderer =>
             {
-                var maximumPoint = meshRenderer.bounds.min;
+                var minimumPoint = meshRenderer.bounds.min;
 
-                var localMaxPoint = transform.InverseTransformPoint(maximumPoint);
+                var localMinPoint = transform.InverseTransformPoint(minimumPoint);
 
-                minX = Mathf.Min(minX, localMaxPoint.x);
-                minY = Mathf.Min(minY, localMaxPoint.y);
+                minX = Mathf.Min(minX, localMinPoint.x);
+                minY = Mathf.Min(minY, localMinPoint.y);
             });
 
             return new Vector3(minX, minY, transform.localPosition.z);

@@ -110,9 +110,9 @@ namespace peldador.Cydevex.Views
 	    private Vector2 GetPosition(int index)
         {
             SelectableItem item = mSelectableItems[index];
-            Vector2 imagePosition = item.AnchorPosition;
+            Vector2 anchorPosition = item.AnchorPosition;
 
-            return imagePosition;
+            return anchorPosition;
         }
 
         private void SetSelectorDirection()
