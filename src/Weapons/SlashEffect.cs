@@ -84,7 +84,7 @@ namespace peldador.Cydevex.Weapons {
         }
 
         private string GetSlashAnimationName() {
-            string animationName = string.Format(SLASH_ANIMATION_NAME_FORMAT, (FishingRodSkins)mFishingRodSkin);
+            string animationName = string.Format(SLASH_ANIMATION_NAME_FORMAT, mFishingRodSkin);
             return animationName;
         }
 

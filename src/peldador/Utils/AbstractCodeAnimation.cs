@@ -64,8 +64,8 @@ namespace peldador.Utils
         /// <returns></returns>
         public bool Update(float deltaTime)
         {
-            this.Lerp(this.mCurrentFromValue, this.mCurrentToValue, (float)this.mElapsedTime / (float)this.mCurrentTargetTime);
-            this.mElapsedTime += (float)((float)deltaTime * this.mSpeed);
+            this.Lerp(this.mCurrentFromValue, this.mCurrentToValue, this.mElapsedTime / this.mCurrentTargetTime);
+            this.mElapsedTime += deltaTime * this.mSpeed;
             if (this.mElapsedTime >= this.mCurrentTargetTime)
             {
                 this.mCurrentIndex++;
@@ -86,7 +86,7 @@ namespace peldador.Utils
                 }
 
                 this.mElapsedTime = 0;
-                this.mCurrentTargetTime = (float)(this.mKeyTimes[this.mCurrentIndex] - this.mKeyTimes[this.mCurrentIndex - 1]);
+                this.mCurrentTargetTime = this.mKeyTimes[this.mCurrentIndex] - this.mKeyTimes[this.mCurrentIndex - 1];
                 this.mCurrentFromValue = this.mKeyValues[this.mCurrentIndex - 1];
                 this.mCurrentToValue = this.mKeyValues[this.mCurrentIndex];
             }
@@ -116,7 +116,7 @@ namespace peldador.Utils
                 this.mElapsedTime -= this.mCurrentTargetTime;
                 this.mCurrentIndex++;
 
-                this.mCurrentTargetTime = (float)(this.mKeyTimes[this.mCurrentIndex] - this.mKeyTimes[this.mCurrentIndex - 1]);
+                this.mCurrentTargetTime = this.mKeyTimes[this.mCurrentIndex] - this.mKeyTimes[this.mCurrentIndex - 1];
                 this.mCurrentFromValue = this.mKeyValues[this.mCurrentIndex - 1];
                 this.mCurrentToValue = this.mKeyValues[this.mCurrentIndex];
             }

@@ -43,7 +43,7 @@ namespace peldador.Cydevex
         public GameObject LoadView(ViewsNames viewName)
         {
 			var prefab = Resources.Load<GameObject>(GetPrefabName(viewName));
-			return (GameObject)Instantiate(prefab);
+			return Instantiate(prefab);
         }
 
         public void LoadViewAsync(ViewsNames viewName, Action<GameObject> onLoad)

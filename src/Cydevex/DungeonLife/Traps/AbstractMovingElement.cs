@@ -151,7 +151,7 @@ namespace peldador.Cydevex.Traps
         {
             base.transform.position = this.mInitialPosition;
             this.mCurrentTargetPositionIndex = 1;
-            this.CurrentMovementAxis = (ePlatformMovementAxis)this._initialMovementAxis;
+            this.CurrentMovementAxis = this._initialMovementAxis;
             if (this._initialMovementAxis == ePlatformMovementAxis.Z)
             {
                 this.CurrentDirectionSign =

@@ -70,7 +70,7 @@ namespace peldador.Cydevex.Views.LevelSelect
 		
 		public void AddElement(IAnimatableElement element)
 		{
-			bool success = mElements.Add(element);
+			mElements.Add(element);
 		}
 		
 		public void Play()

@@ -14,7 +14,7 @@ namespace peldador.Utils
         ///</summary>
         public static void FixMeshLoss(this MeshCollider meshCollider)
         {
-            meshCollider.sharedMesh = UnityEngine.Object.Instantiate(meshCollider.sharedMesh) as Mesh;
+            meshCollider.sharedMesh = UnityEngine.Object.Instantiate(meshCollider.sharedMesh);
         }
     }
 }

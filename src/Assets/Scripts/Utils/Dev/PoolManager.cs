@@ -116,7 +116,7 @@ namespace peldador.Utils
                 throw new ArgumentException("Prefab \"" + name + "\" not found in Resources", "name");
             }
 
-            if ((go = UnityEngine.Object.Instantiate(go) as GameObject) == null)
+            if ((go = UnityEngine.Object.Instantiate(go)) == null)
             {
                 throw new InvalidOperationException("Prefab \"" + name + "\" could not be instantiated");
             }

@@ -114,8 +114,8 @@ namespace peldador.Utils.LayerSystem
             BoxCollider collider = this.gameObject.AddComponent<BoxCollider>();
             collider.size = new Vector3(areaBounds.x, areaBounds.y, 1);
             collider.center = new Vector3(GetTopRightAreaBorder().x - areaBounds.x / 2, GetTopRightAreaBorder().y - areaBounds.y / 2, 0);
-            _mBounds = new Bounds((Vector2)new Vector2(collider.center.x, collider.center.y), (Vector2)new Vector2(collider.size.x, collider.size.y));
-            _mViewBounds = new Bounds((Vector2)new Vector2(ScrollAreaBottomLeft.transform.localPosition.x + viewBounds.x / 2, ScrollAreaBottomLeft.transform.localPosition.y + viewBounds.y / 2), (Vector2)new Vector2(viewBounds.x, viewBounds.y));
+            _mBounds = new Bounds(new Vector2(collider.center.x, collider.center.y), new Vector2(collider.size.x, collider.size.y));
+            _mViewBounds = new Bounds(new Vector2(ScrollAreaBottomLeft.transform.localPosition.x + viewBounds.x / 2, ScrollAreaBottomLeft.transform.localPosition.y + viewBounds.y / 2), new Vector2(viewBounds.x, viewBounds.y));
             
             mIsInitialized = true;
         }

@@ -1133,7 +1133,7 @@ namespace peldador.Cydevex.Characters.Bosses
 			{
 				if (afterKnockbackAction != null)
                 {
-                    afterKnockbackAction((Character) this);
+                    afterKnockbackAction(this);
                 }
             }
 			else

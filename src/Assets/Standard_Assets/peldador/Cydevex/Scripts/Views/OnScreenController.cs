@@ -186,9 +186,7 @@ namespace peldador.Cydevex.Views
 
         private static OnScreenController Build()
 		{
-			OnScreenController result = (OnScreenController)Instantiate(Resources.Load<OnScreenController>(PREFAB_PATH));
-
-			return result;
+			return Instantiate(Resources.Load<OnScreenController>(PREFAB_PATH));
 		}
 	}
 
