@@ -11,7 +11,7 @@ namespace peldador.Utils
 		{
 			List<Vector2> touchedLocations = new List<Vector2>();
 
-			if (Input.GetMouseButtonDown(0))
+			if (Input.GetMouseButtonDown(Constants.LEFT_MOUSE_BUTTON_INDEX))
 			{
 				Touch[] touches = Input.touches;
 				if (touches.Length > 0)

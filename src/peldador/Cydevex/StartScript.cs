@@ -40,7 +40,7 @@ namespace peldador.Cydevex {
 
 				ControllerManager.AddController(new RewiredController());
 
-				LayerManager.Initialize(1920, 1080, 540f, false);
+				LayerManager.Initialize(Constants.GAME_WIDTH, Constants.GAME_HEIGHT, Constants.GAME_ORTOGRAPHIC_SIZE, false);
 				LayerManager.Instance.YOffset = 40000;
 				LayerManager.Instance.ZOffset = 20000;
 
@@ -57,7 +57,7 @@ namespace peldador.Cydevex {
 							return loadingView;
 						}
 						return null;
-					}, 2f
+					}, Constants.LOADING_FORCED_TIME
 					);
 				LoadingManagerAdditions.Initialize();
 

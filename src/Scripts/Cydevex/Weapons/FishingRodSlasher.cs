@@ -211,7 +211,7 @@ namespace peldador.Cydevex.Weapons
                     {
                         if (targetCharacter.OnCharacterHit(mOwner.transform, slashingColliderToUse, FishingRodDamage, null, mustNotKnockback, onKnockedBackCallback))
                         {
-                            mCameraShaker.Shake(4, 6, SLASH_ANIMATION_TIME_IN_SECONDS, 10);
+                            mCameraShaker.Shake(Constants.MINIMUM_SHAKE_MOVE, Constants.MAXIMUM_SHAKE_MOVE, SLASH_ANIMATION_TIME_IN_SECONDS, Constants.SHAKE_MOVES);
 
                             SoundManager.PlayAttackHit();
 

@@ -117,7 +117,7 @@ namespace peldador.Utils
 			Single interval
 		)
 		{
-			return Schedule(scheduleType, action, 0, interval);
+			return Schedule(scheduleType, action, Constants.INFINITY_NUMBER_OF_TIMES_TO_CALL, interval);
 		}
 
 		public static SchedulePayload Schedule(

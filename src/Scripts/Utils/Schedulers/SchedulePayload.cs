@@ -28,7 +28,7 @@ namespace peldador.Utils
 		{
 			get
 			{
-				return (mNumberOfTimesToCall == 0); //since it's unsigned
+				return (mNumberOfTimesToCall == Constants.INFINITY_NUMBER_OF_TIMES_TO_CALL); //since it's unsigned
 			}
 		}
 

@@ -36,7 +36,7 @@ namespace peldador.Cydevex.LevelManagement
 		private BossTrigger _startTrigger;
 
 		[SerializeField]
-		private float _finalOrtographicSize = 500;
+		private float _finalOrtographicSize = Constants.GENERIC_BOSS_FIGHT_CAMERA_ORTOGRAPHIC_SIZE;
 
 		[SerializeField]
 		private CustomCurve _cameraFocusCurve;
@@ -83,7 +83,7 @@ namespace peldador.Cydevex.LevelManagement
 		{
 			base.Start ();
 
-			GameCamera.Instance.OrtographicSize = 400;
+			GameCamera.Instance.OrtographicSize = Constants.NORMAL_CAMERA_ORTOGRAPHIC_SIZE;
 			_boss.Freeze ();
 		}
 
@@ -126,7 +126,7 @@ namespace peldador.Cydevex.LevelManagement
 
 			// Animate camera to get more far.
 			CameraOrtographicSizeAnimation cameraOrtographicSizeAnimation = 
-				new CameraOrtographicSizeAnimation (new float[] { CAMERA_ZOOM_OUT_TIME }, new ValueType[] { GetCameraOrthoSize() }, 400f, false);
+				new CameraOrtographicSizeAnimation (new float[] { CAMERA_ZOOM_OUT_TIME }, new ValueType[] { GetCameraOrthoSize() }, Constants.NORMAL_CAMERA_ORTOGRAPHIC_SIZE, false);
 
 			cameraOrtographicSizeAnimation.AnimationEnded += OnZoomOutAnimationEnded;
 
@@ -177,7 +177,7 @@ namespace peldador.Cydevex.LevelManagement
 		}
 
 		protected override LevelIdentification GetNextLevelToUnlock() {
-			if (LevelIdentification.CampaignId >= 3)
+			if (LevelIdentification.CampaignId >= Constants.LAST_CAMPAIGN_INDEX)
 				return null;
 			else
 				return new LevelIdentification (LevelIdentification.CampaignId + 1, 1);

@@ -204,8 +204,8 @@ namespace peldador.Cydevex.Cinematic
         private bool mIsShowingTouchToSkipText;
 
 		private Tk2dTextAlphaAnimation 
-			mTextFadeOutAnim = new Tk2dTextAlphaAnimation(new float[]{0f, 0.5f}, new ValueType[]{1f, 0f}, 1f,false),
-			mTextFadeInAnim = new Tk2dTextAlphaAnimation(new float[]{0f, 0.5f}, new ValueType[]{0f, 1f}, 0f,false),
+			mTextFadeOutAnim = new Tk2dTextAlphaAnimation(new float[]{0f, FADE_TIME}, new ValueType[]{1f, 0f}, 1f,false),
+			mTextFadeInAnim = new Tk2dTextAlphaAnimation(new float[]{0f, FADE_TIME}, new ValueType[]{0f, 1f}, 0f,false),
 			mTouchToSkipFadeAnim = new Tk2dTextAlphaAnimation(new float[]{0f, 0.5f, 2f, 2.5f}, new ValueType[]{0f, 1f, 1f, 0f}, 0f,false);
 		
 		private tk2dTextMesh mSubtitlesTextMesh;

@@ -928,7 +928,7 @@ namespace peldador.Cydevex.Characters
                 }
                 mRunner.Stop ();
                 base.OnCharacterHit(referenceTransform, referenceCollider, damage, knockbackDistanceOverride, applyStun, afterKnockbackAction);
-                GameCamera.Instance.CameraShaker.Shake (5, AREA_SAFE_OFFSET, CAMERA_FOLLOW_TIME, 10, false);
+                GameCamera.Instance.CameraShaker.Shake (Constants.MINIMUM_SHAKE_MOVE_TAKING_DMG, Constants.MAXIMUM_SHAKE_MOVE_TAKING_DMG, Constants.SHAKE_DURATION, Constants.SHAKE_MOVES, false);
                 BecameInvulnerable();
                 if (referenceTransform.GetComponent<CancelCombatHitParticle>() == null)
                 {

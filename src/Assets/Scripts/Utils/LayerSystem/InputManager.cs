@@ -28,15 +28,15 @@ namespace peldador.Utils.LayerSystem
                     Touched(touch.position, (TouchPhases)touch.phase, touch.fingerId);
                 }
             }
-            else if (Input.GetMouseButtonDown(0))
+            else if (Input.GetMouseButtonDown(Constants.LEFT_MOUSE_BUTTON_INDEX))
             {
                 Touched(Input.mousePosition, TouchPhases.Began, 0);
             }
-            else if (Input.GetMouseButtonUp(0))
+            else if (Input.GetMouseButtonUp(Constants.LEFT_MOUSE_BUTTON_INDEX))
             {
                 Touched(Input.mousePosition, TouchPhases.Ended, 0);
             }
-            else if (Input.GetMouseButton(0))
+            else if (Input.GetMouseButton(Constants.LEFT_MOUSE_BUTTON_INDEX))
             {
                 Touched(Input.mousePosition, Input.mousePosition != mLastMousePosition ? TouchPhases.Moved : TouchPhases.Stationary, 0);
             }

@@ -337,7 +337,7 @@ namespace peldador.Utils.LayerSystem
                 mAuxiliarElapsed += Time.deltaTime;
                 if (mAuxiliarElapsed.Compare(UPDATE_ARRAY_TIME, 0.001f) >= 0)
                 {
-                    mAuxiliarElapsed -= 1;
+                    mAuxiliarElapsed -= UPDATE_ARRAY_TIME;
                     UpdateTimePositionsArray();
                 }
             }

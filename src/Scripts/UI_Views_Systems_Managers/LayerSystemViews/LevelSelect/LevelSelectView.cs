@@ -86,7 +86,7 @@ namespace peldador.Cydevex.Views.LevelSelect
 			_fakeCameraMover.transform.localPosition = new Vector3(0, 0, _fakeCameraMover.transform.localPosition.z);
 			mLimitCollider = GetComponent<BoxCollider>();
 			mMinimumX = -mLimitCollider.bounds.max.x + drawingSize.x / 2;
-			mMaximumX = mLimitCollider.bounds.min.x + drawingSize.x / 2 + (1920 - drawingSize.x);
+			mMaximumX = mLimitCollider.bounds.min.x + drawingSize.x / 2 + (Constants.GAME_WIDTH - drawingSize.x);
 
 			mLevelSelectHudView = ViewLoader.Instance.LoadView(ViewsNames.LevelSelectHUDView).GetComponent<LevelSelectHUDView>();
 			mLevelSelectHudView.gameObject.SetActive(false);
@@ -147,7 +147,7 @@ namespace peldador.Cydevex.Views.LevelSelect
 		
 		private void OnAnimationsEnded()
 		{
-			if(mWillBeLastLevelUnlock && (_worldNumber < 3))
+			if(mWillBeLastLevelUnlock && (_worldNumber < Constants.LAST_CAMPAIGN_INDEX))
 			{
 				string sceneName = LevelNameManager.GetLevelSelectSceneName(_worldNumber + 1);
 				LoadingManager.LoadAnotherScene(sceneName, null, null);
@@ -504,7 +504,7 @@ namespace peldador.Cydevex.Views.LevelSelect
 					else
 					{
 						var lastLevelOfCampaign = new LevelIdentification(_worldNumber, numberOfLevels);
-						if(_worldNumber < 3 && SaveManager.IsLevelBeaten(lastLevelOfCampaign))
+						if(_worldNumber < Constants.LAST_CAMPAIGN_INDEX && SaveManager.IsLevelBeaten(lastLevelOfCampaign))
 						{
 							string sceneName = LevelNameManager.GetLevelSelectSceneName(_worldNumber+1);
 							LoadingManager.LoadAnotherScene(sceneName, null, null);

@@ -139,7 +139,7 @@ namespace peldador.Cydevex.Objects
 
                     if (mElapsed.Compare(mCurrentTargetTime) >= 0)
                     {
-                        _rotatableLever.transform.rotation = Quaternion.Euler(0f, 0f, 60.0f);
+                        _rotatableLever.transform.rotation = Quaternion.Euler(0f, 0f, YELLOW_ANGLE);
                         SwitchState(eColoredLeverStates.WaitingPostGoingToYellowGap);
                     }
 

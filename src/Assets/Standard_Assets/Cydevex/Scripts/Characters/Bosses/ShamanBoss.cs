@@ -208,7 +208,7 @@ namespace peldador.Cydevex.Characters.Bosses
 		{
 			base.Awake();
 
-			Rigidbody.mass = float.PositiveInfinity;
+			Rigidbody.mass = HEAVY_MASS;
 
 			StateMachine.AddState("WalkingAround");
 			StateMachine.AddState("Multiplying");
