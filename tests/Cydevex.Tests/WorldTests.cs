@@ -238,6 +238,8 @@ namespace Cydevex.Tests {
 			rigidbody.velocity = new Vector3(100, 0, 0);
 			Animator animator = body.AddComponent<Animator>();
 			PausableBehaviour pausable = body.AddComponent<PausableBehaviour>();
+			ParticleSystem smoke = body.AddComponent<ParticleSystem>(), spent = new GameObject("Spent").AddComponent<ParticleSystem>();
+			spent.Stop();
 			EngineLoop.RunSeconds(0.5f);
 			float x = body.transform.position.x;
 			Assert.True(x > 40);
@@ -253,6 +255,8 @@ namespace Cydevex.Tests {
 			Assert.True(body.transform.position.x > x + 40);
 			Assert.False(pausable.IsPaused);
 			Assert.True(animator.enabled);
+			Assert.True(smoke.isPlaying);
+			Assert.False(spent.isPlaying);
 
 			bool finished = false;
 			SlowDownManager.Apply(() => finished = true);
