@@ -83,6 +83,10 @@ namespace Cydevex.Tests {
 			Assert.Equal(pool, hit.transform.parent);
 			Assert.Equal(Vector3.zero, hit.transform.position);
 			Assert.Empty(EngineLoop.Exceptions);
+
+			// a reused pooled set is taken out of the pool again: the second call's inner set is not its outer one
+			Assert.Equal(new[] { 1, 2 }, new[] { 1, 2, 1 }.Intersect(new[] { 2, 1 }).ToArray());
+			Assert.Equal(new[] { 1, 2 }, new[] { 1, 2, 1 }.Intersect(new[] { 2, 1 }).ToArray());
 		}
 
 		[Fact]

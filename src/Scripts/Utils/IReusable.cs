@@ -5,7 +5,7 @@ namespace peldador.Utils
 	public interface IReusable: IDisposable
 	{
 		event EventHandler<EventArgs> Destroyed;		
-		bool Available{ get; }
+		bool Available{ get; set; }
 		void Destroy();		
 	}
 }

@@ -38,6 +38,7 @@ namespace peldador.Utils
             {
                 if (reusable.Available && IsMatch(reusable, filter))
                 {
+                    reusable.Available = false;
                     return reusable;
                 }
             }
@@ -92,7 +93,7 @@ namespace peldador.Utils
         public bool Available
         {
             get { return mAvailable; }
-            private set { mAvailable = value; }
+            set { mAvailable = value; }
         }
 
         public static explicit operator GameObject(ReusablePrefab value)
@@ -200,7 +201,7 @@ namespace peldador.Utils
         public bool Available
         {
             get { return mAvailable; }
-            private set { mAvailable = value; }
+            set { mAvailable = value; }
         }
 
         public static explicit operator T(GenericReusable<T> value)
